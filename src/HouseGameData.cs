@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public struct HouseGameData
+{
+	/// <summary>
+	/// All three fields must be set in a struct constructor, so each argument is copied straight
+	/// across.
+	/// </summary>
+	public HouseGameData(string _type, Vector3 _offset, int _size)
+	{
+		type = _type;
+		offset = _offset;
+		size = _size;
+	}
+	public string type;
+	public Vector3 offset;
+	public int size;
+}
