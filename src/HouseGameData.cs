@@ -12,6 +12,7 @@ public struct HouseGameData
 		offset = _offset;
 		size = _size;
 	}
+	public HouseGameData(string _type, Vector3 _offset) : this(_type, _offset, 1) { }
 	public string type;
 	public Vector3 offset;
 	public int size;

@@ -174,15 +174,14 @@ public class MakerToySlotsManager
     api.Log(MakerLogLevel.Warning, "HandleActiveBKTSlots: " + slotType);
     if (slotType == MakerSlotType.BKT)
     {
-      // Unsubscribes only for a BKT reply; a reply of any other type still moves setup on.
       OnActiveSlotsByType -= HandleActiveBKTSlots;
      
       // Copy to cache
       activeBKTSlotsAtStart = new bool[slots.Length];
       Array.Copy(slots, activeBKTSlotsAtStart, slots.Length);
-    }
     
-    SetupNextBKTSlot();
+      SetupNextBKTSlot();
+    }
   }
 
   private void SetupNextBKTSlot()
@@ -247,8 +246,7 @@ public class MakerToySlotsManager
     if (bucketChecksum != checksum)
     {
       api.Log(MakerLogLevel.Warning, "Checksum does not match. Upload correct bucket.");
-      // No removal comes before this subscription, unlike in SetupNextBKTSlot; each time this
-      // runs, one more copy of the handler is attached.
+      OnFileTransferComplete -= HandleSetupBucketTransferComplete;
       OnFileTransferComplete += HandleSetupBucketTransferComplete;
       SaveBucketToToy(bucketSeqences, (ushort)slotIndex);
     }
