@@ -1108,9 +1108,9 @@ public class CodingTray : MonoBehaviour
 
     void CheckTabReminders()
     {
-        // The help bubble shows only for the robot LCD tray, when the toy is idle and its
+        // The help bubble shows only for the robot LCD tray, when a toy is connected and its
         // faceplate is held down.
-        if (selectedTabDog == "Tab-Robot" && selectedTabCode == "Tab-LCD" && ToyManager.instance.dogStatus == MakerDogStatus.Idle && MakerAPI.instance.toyInput.InputIsPressed(MakerToyInputCode.Faceplate))
+        if (selectedTabDog == "Tab-Robot" && selectedTabCode == "Tab-LCD" && ToyManager.instance.dogStatus == ToyManager.DogStatus.Connected && MakerAPI.instance.toyInput.InputIsPressed(MakerToyInputCode.Faceplate))
         {
             ShowRemind();
         }

@@ -37,7 +37,7 @@ public class ConfirmManager : MonoBehaviour
 	private void HandleUp(tk2dUIItem clickedItem) {
 		clickedItem.transform.DOKill();
 		clickedItem.transform.DOScale(Vector3.one * 1f, 0.25f).SetEase(Ease.OutBack, 5f);
-		// Cancel and Accept both only close the dialog; they differ just in the sound played.
+		// Both close the dialog; only Accept passes true, which raises OnConfirmAccept.
 		switch(clickedItem.name) {
 			case "Cancel":
 				CuriousSound.instance.PlaySound("descend", 1, 1);
@@ -45,7 +45,7 @@ public class ConfirmManager : MonoBehaviour
 				break;
 			case "Accept":
 				CuriousSound.instance.PlaySound("ui-click-1", 1, 1);
-				ToyManager.instance.CloseConfirm();
+				ToyManager.instance.CloseConfirm(true);
 				break;
 		}
 	}

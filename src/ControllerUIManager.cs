@@ -243,7 +243,7 @@ public class ControllerUIManager : UIManager
 		MakerAPI.instance.PlayAudioSequence(MakerAudioPhrase.eP2_154_ExcitedHappy_Medium5);
 
 		//check section complete
-		if (ToyManager.instance.dogStatus == ToyManager.DogStatus.CONNECTED)
+		if (ToyManager.instance.dogStatus == ToyManager.DogStatus.Connected)
 		{
 			// The gesture tutorial needs the basic controller tutorial done, the gesture-v code
 			// and the codingthird section. If any of these is missing, no tutorial is shown.
@@ -428,7 +428,7 @@ public class ControllerUIManager : UIManager
 			timeSinceUpdate += Time.deltaTime;
 		}
 
-		if (ToyManager.instance.dogStatus == ToyManager.DogStatus.CONNECTED)
+		if (ToyManager.instance.dogStatus == ToyManager.DogStatus.Connected)
 		{
 			NoDogStatus.gameObject.SetActive(false);
 			DogStatus.gameObject.SetActive(true);

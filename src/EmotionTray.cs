@@ -1277,7 +1277,7 @@ public class EmotionTray : MonoBehaviour {
 	}
 
 	private void NextTutSlot() {
-		if (ToyManager.instance.dogStatus == DogStatus.Default) {
+		if (ToyManager.instance.dogStatus == ToyManager.DogStatus.Connected) {
 			if (SaveManager.CheckSectionComplete("programming")) {
 				if (TutorialManager.instance.GetCurrentTutorial() == "tut-programmingsecond-3") {
 					TutorialData data = new TutorialData("tut-programmingsecond-4");

@@ -343,9 +343,9 @@ public class SimonGameToy : MonoBehaviour
 
 	private void CheckInputs()
 	{
-		// Readiness only requires both ears and the tail to be pressed while the physical toy
-		// reports Awake. In any other status the toy is treated as ready.
-		if(ToyManager.instance.dogStatus == MakerDogStatus.Awake)
+		// Readiness only requires both ears and the tail to be pressed while a toy
+		// is connected. With no toy connected the toy is treated as ready.
+		if(ToyManager.instance.dogStatus == ToyManager.DogStatus.Connected)
 		{
 			if(MakerAPI.instance.toyInput.InputIsPressed(MakerToyInputCode.LeftEar)
 			&& MakerAPI.instance.toyInput.InputIsPressed(MakerToyInputCode.RightEar)
