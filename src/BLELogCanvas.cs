@@ -257,10 +257,11 @@ public class BLELogCanvas : MonoBehaviour
 
 		MakerAPI.instance.ResetAllPairing();
 
+		BluetoothToy toy = MakerAPI.instance.currentToy;
 		ToyManager.instance.ForceDisconnectCurrentToy();
 		// With no current toy there is nothing to remove.
-		if (MakerAPI.instance.currentToy != null) {
-			ToyManager.instance.RemoveToy(MakerAPI.instance.currentToy.id);
+		if (toy != null) {
+			ToyManager.instance.RemoveToy(toy.id);
 		}
 		ToyManager.instance.didOpenConnect = false;
 		ToyManager.instance.LoadedSaveID  = "DefaultID";

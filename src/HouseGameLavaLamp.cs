@@ -10,4 +10,9 @@ public class HouseGameLavaLamp : HouseGameInteraction
     CuriousSound.instance.PlaySound ( "lava-lamp", CuriousSoundSFX.House, 0.5f );
     base.Idle ();
   }
+  public override void Interact ( Vector2 interactPos, bool isIdle = false )
+  {
+    base.Interact ( interactPos, isIdle );
+    InteractComplete ();
+  }
 }

@@ -1057,7 +1057,7 @@ public class HouseGameTray : MonoBehaviour
 
 		if (canPreview)
 		{
-			if (clickedItem.transform.Find("Interact") && clickedItem.transform.Find("Interact").GetComponent<HouseGameInteraction>())
+			if (clickedItem.transform.Find("Interact") && clickedItem.transform.Find("Interact").gameObject.activeSelf && clickedItem.transform.Find("Interact").GetComponent<HouseGameInteraction>())
 			{
 				clickedItem.transform.Find("Interact").GetComponent<HouseGameInteraction>().Interact(clickedItem.Touch.position);
 
@@ -1213,7 +1213,7 @@ public class HouseGameTray : MonoBehaviour
 			var txt1 = currentBackground.transform.Find("Wall/Text1").GetComponent<Text>();
 			DOTween.ToAlpha(() => txt1.color, x => txt1.color = x, 0f, 0.25f).SetEase(Ease.OutCubic);
 		}
-		if (currentBackground.transform.Find("Wall/Text1"))
+		if (currentBackground.transform.Find("Wall/Text2"))
 		{
 			var txt2 = currentBackground.transform.Find("Wall/Text2").GetComponent<Text>();
 			DOTween.ToAlpha(() => txt2.color, x => txt2.color = x, 0f, 0.25f).SetEase(Ease.OutCubic);
@@ -1444,6 +1444,7 @@ public class HouseGameTray : MonoBehaviour
 				// dismiss callback would otherwise never run.
 				CheckBubbleTrashed(grabbedItem);
 				var item = grabbedItem.gameObject;
+				grabbedItem.SetParent(Trash);
 				// The item flies 200 units to the right of the trash while shrinking, and is
 				// destroyed when it arrives.
 				grabbedItem.DOMove(Trash.position + (Vector3.right * 200f), 0.25f).SetEase(Ease.OutCubic).OnComplete(() => DestroyObject(item));

@@ -97,7 +97,7 @@ public class MakerAPITestSectionStoreAudio : MakerAPITestSection {
 	{
 		api.Log(MakerLogLevel.Warning, "BKT Stored");
 		progressInfo.text = "Complete!";
-		api.slotsManager.OnFileTransferComplete += HandleFileTransferComplete;
+		api.slotsManager.OnFileTransferComplete -= HandleFileTransferComplete;
 	}
 
 }

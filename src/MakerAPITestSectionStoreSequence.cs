@@ -93,8 +93,8 @@ public class MakerAPITestSectionStoreSequence : MakerAPITestSection {
 		api.slotsManager.OnFileTransferComplete += HandleFileTransferComplete;
 
 		// save the sequence bucket
-		ushort[] bucket = new ushort[]{slotIndexBothHLSAndBKT};
-		api.slotsManager.SaveBucketToToy(bucket, (ushort)22);
+		ushort[] bucket = new ushort[]{(ushort)(slotIndexBothHLSAndBKT + 959)};
+		api.slotsManager.SaveBucketToToy(bucket, slotIndexBothHLSAndBKT);
 	}
 
 	void HandleFileTransferStart(MakerSlotType transferSlotType)
@@ -119,7 +119,7 @@ public class MakerAPITestSectionStoreSequence : MakerAPITestSection {
 		progressInfo.text = "Complete!";
 		// stop listening for HLS complete callback
 		api.slotsManager.OnFileTransferComplete -= HandleFileTransferCompleteHLS;
-		api.slotsManager.OnFileTransferComplete += HandleFileTransferComplete;
+		api.slotsManager.OnFileTransferComplete -= HandleFileTransferComplete;
 	}
 
 	void SetupSequences()

@@ -291,6 +291,7 @@ public class ToyManager : MonoBehaviour {
     #region Names
 
     private void OpenName(string toyId, bool isNewDog) {
+        print("Name dialog for toy " + toyId + (isNewDog ? " (new)" : ""));
         string[] toyName = FindToyName(toyId, true);
         nameDialog.toyId = toyId;
         nameDialog.isNewDog = isNewDog;

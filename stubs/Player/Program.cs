@@ -3,8 +3,11 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 
 static class Program
 {
@@ -65,12 +68,44 @@ static class Program
 				case "scene": Application.LoadLevel(arg); break;
 				case "press": valvorio.ble.SimulatedToy.Instance.Press(Enum.Parse<MakerToyInputCode>(arg, true)); break;
 				case "release": valvorio.ble.SimulatedToy.Instance.Release(Enum.Parse<MakerToyInputCode>(arg, true)); break;
+				case "tap": Tap(arg); break;
+				case "gesture": GestureBehaviour.Recognize(arg, 1f); break;
 				case "quit": return false;
 				default: Console.WriteLine("Unknown command: " + line); break;
 			}
 		}
 		catch (Exception e) { Console.WriteLine("Command failed: " + line + ": " + e.Message); }
 		return true;
+	}
+
+	// tap [OWNER/]NAME: the active item or Button named NAME in OWNER (default: the scene's manager) or
+	// in the `items` it lists; where none exists, a placeholder item of that name joins the owner's
+	// `items` and the owner is re-enabled so that it subscribes (a button of the unwritten scene).
+	static void Tap(string arg)
+	{
+		int slash = arg.LastIndexOf('/');
+		string name = arg.Substring(slash + 1), ownerName = slash < 0 ? "" : arg.Substring(0, slash);
+		var owner = slash < 0 ? UIManager.instance?.gameObject : UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == ownerName)?.gameObject;
+		if (owner == null) throw new Exception("no active " + (slash < 0 ? "scene manager" : ownerName));
+		var lists = owner.GetComponents<MonoBehaviour>().Select(c => (c, f: c.GetType().GetField("items", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)))
+			.Where(l => l.f?.FieldType == typeof(tk2dUIItem[])).ToArray();
+		bool Live(Component c) => c != null && c.name == name && c.gameObject.activeInHierarchy;
+		var item = lists.SelectMany(l => (tk2dUIItem[])l.f.GetValue(l.c)).Concat(owner.GetComponentsInChildren<tk2dUIItem>()).FirstOrDefault(Live);
+		var button = owner.GetComponentsInChildren<Button>().FirstOrDefault(Live);
+		if (item == null && button != null) { if (button.interactable) button.onClick.Invoke(); return; }
+		if (item == null)
+		{
+			if (lists.Length == 0) throw new Exception("no item " + name + " in " + owner.name);
+			var go = new GameObject(name);
+			go.transform.SetParent(owner.transform, false);
+			item = go.AddComponent<tk2dUIItem>();
+			var (c, f) = lists[0];
+			f.SetValue(c, ((tk2dUIItem[])f.GetValue(c)).Append(item).ToArray());
+			c.enabled = false;
+			c.enabled = true;
+		}
+		if (!item.Press(item.transform.position)) throw new Exception(name + " takes no input now");
+		item.Lift();
 	}
 
 	static void RunFor(float seconds)

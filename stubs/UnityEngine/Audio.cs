@@ -10,7 +10,7 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		// Clips carry no sound data here; a placeholder clip lasts 1 s.
-		public float length { get; set; } = 1f;
+		public float length { get; } = 1f;
 		public bool UnloadAudioData() => true;
 	}
 
@@ -47,7 +47,6 @@ namespace UnityEngine.Audio
 {
 	public class AudioMixerGroup : Object
 	{
-		public AudioMixer audioMixer { get; internal set; }
 		internal string path;
 	}
 
@@ -60,7 +59,7 @@ namespace UnityEngine.Audio
 		public AudioMixer()
 		{
 			foreach (var p in new[] { "Master", "Master/Music", "Master/SFX", "Master/VO" })
-				groups.Add(new AudioMixerGroup { name = p.Substring(p.LastIndexOf('/') + 1), path = p, audioMixer = this });
+				groups.Add(new AudioMixerGroup { name = p.Substring(p.LastIndexOf('/') + 1), path = p });
 		}
 
 		// Groups whose path from Master holds subPath.

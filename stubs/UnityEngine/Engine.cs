@@ -43,7 +43,7 @@ namespace UnityEngine
 				if (op != null) op.isDone = true;
 			}
 			Time.frameCount++;
-			Time.deltaTime = Time.timeScale / 60f;
+			Time.deltaTime = 1f / 60;
 			Time.now += Time.deltaTime;
 			Time.unscaledNow += 1.0 / 60;
 			foreach (var b in behaviours.ToArray())
@@ -60,16 +60,11 @@ namespace UnityEngine
 				if (d.due <= Time.now + 1e-9) { doomed.Remove(d); DestroyNow(d.obj); }
 		}
 
-		// Runs frames until that much game time has passed (frames of 1/60 s when time is stopped).
+		// Runs frames until that much game time has passed.
 		public static void Advance(float seconds)
 		{
 			double end = Time.now + seconds - 1e-6;
-			int stopped = 0, frames = (int)Math.Ceiling(seconds * 60 - 1e-3);
-			while (Time.now < end && stopped < frames)
-			{
-				Step();
-				if (Time.timeScale <= 0) stopped++;
-			}
+			while (Time.now < end) Step();
 		}
 
 		// Forgets everything, as a fresh start of the player would: objects (silently destroyed, so the game's
@@ -91,7 +86,6 @@ namespace UnityEngine
 			Time.now = Time.unscaledNow = 0;
 			Time.frameCount = 0;
 			Time.deltaTime = 0;
-			Time.timeScale = 1;
 			Application.loadedLevelName = "";
 		}
 

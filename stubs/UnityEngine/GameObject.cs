@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool placeholder;  // DESIGN rule (c): missing children and components are made on demand
 		internal int depth;         // placeholder nesting, bounds the filling of references
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool asset)
@@ -99,14 +98,6 @@ namespace UnityEngine
 			if (!includeInactive && !go.activeInHierarchy) return;
 			found.AddRange(go.components.OfType<T>());
 			foreach (var child in go.transform.children) Collect(child.gameObject, includeInactive, found);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy)
-					foreach (var c in t.gameObject.components) if (c is T found) return found;
-			return default;
 		}
 
 		// Active objects only, by name or by path; rule (b): a name that is in no scene gives a blank root of that name.

@@ -11,12 +11,9 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		static readonly bool[] buttons = new bool[3];
-
-		// Set by the host (the player, tests).
+		// Set by the host (tests); no button is held, as the host presses items directly.
 		public static Vector3 mousePosition { get; set; }
-		public static void SetMouseButton(int button, bool down) => buttons[button] = down;
-		public static bool GetMouseButton(int button) => buttons[button];
+		public static bool GetMouseButton(int button) => false;
 	}
 
 	public static class SystemInfo
@@ -84,11 +81,9 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		internal byte[] encoded;
-
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-		// The image is not decoded: the bytes are kept and the size read from a PNG or JPEG header.
+		// The image is not decoded: only its size is read from a PNG or JPEG header.
 		public bool LoadImage(byte[] bytes)
 		{
 			int w = 0, h = 0;
@@ -112,7 +107,7 @@ namespace UnityEngine
 				}
 			}
 			if (w <= 0 || h <= 0) return false;
-			width = w; height = h; encoded = bytes;
+			width = w; height = h;
 			return true;
 		}
 
@@ -132,8 +127,8 @@ namespace UnityEngine
 		public bool IsAlive() => Time.time - start < Life;
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+	public enum FullScreenMovieControlMode { Hidden }
+	public enum FullScreenMovieScalingMode { AspectFill }
 
 	public static class Handheld
 	{

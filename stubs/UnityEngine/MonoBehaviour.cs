@@ -11,19 +11,15 @@ namespace UnityEngine
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = null;
 			for (var t = GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			return Coroutines.Start(this, e, methodName);
+			return Coroutines.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, r => r.body == routine);
 		public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, r => r.handle == routine);
 		public void StopCoroutine(string methodName) => Coroutines.Stop(this, r => r.methodName == methodName);
 		public void StopAllCoroutines() => Coroutines.Stop(this, r => true);

@@ -1,7 +1,7 @@
 // Stand-in for Unity's 2D physics components: they hold their values; there is no simulation.
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
+	public enum ForceMode2D { Impulse }
 
 	public class Rigidbody2D : Component
 	{
@@ -19,9 +19,8 @@ namespace UnityEngine
 		public float rotation => transform.rotation.eulerAngles.z;
 		public void MoveRotation(float angle) => transform.rotation = Quaternion.Euler(0f, 0f, angle);
 
-		// Unit mass: an impulse changes the velocity at once; a force acts over the frame.
-		public void AddForce(Vector2 force, ForceMode2D mode) =>
-			velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
+		// Unit mass: an impulse changes the velocity at once.
+		public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
 	}
 
 	public class Collider2D : Behaviour

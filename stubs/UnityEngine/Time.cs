@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Time: frame time advanced by the Engine's frame loop (1/60 s a frame, scaled by timeScale).
+// Stand-in for UnityEngine.Time: frame time advanced by the Engine's frame loop (1/60 s a frame).
 namespace UnityEngine
 {
 	public static class Time
@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time => (float)now;
 		public static float unscaledTime => (float)unscaledNow;
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 	}
 }

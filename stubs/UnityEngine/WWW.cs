@@ -15,8 +15,7 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
-		public bool isDone => task.IsCompleted;
-		public override bool keepWaiting => !isDone;
+		public override bool keepWaiting => !task.IsCompleted;
 
 		public WWW(string url)
 		{

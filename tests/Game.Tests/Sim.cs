@@ -1,6 +1,7 @@
 // Shared set-up: each test starts with a fresh engine and its own empty persistentDataPath.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,27 @@ public abstract class Sim : IDisposable
 	protected static void Frames(int count = 1)
 	{
 		for (int i = 0; i < count; i++) Engine.Step();
+	}
+
+	// The player's `tap`: presses and lifts the item named `name` that `owner` lists in `items`; a button of the
+	// unwritten scene is added as a child and the owner re-enabled so that it subscribes.
+	protected static tk2dUIItem Tap(MonoBehaviour owner, string name)
+	{
+		var f = owner.GetType().GetField("items");
+		var item = ((tk2dUIItem[])f.GetValue(owner)).FirstOrDefault(i => i.name == name);
+		if (item != null) return Tap(item);
+		(item = new GameObject(name).AddComponent<tk2dUIItem>()).transform.SetParent(owner.transform, false);
+		f.SetValue(owner, ((tk2dUIItem[])f.GetValue(owner)).Append(item).ToArray());
+		owner.enabled = false;
+		owner.enabled = true;
+		return Tap(item);
+	}
+
+	protected static tk2dUIItem Tap(tk2dUIItem item)
+	{
+		item.Press(item.transform.position);
+		item.Lift();
+		return item;
 	}
 
 	public void Dispose()

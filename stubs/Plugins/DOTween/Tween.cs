@@ -23,7 +23,7 @@ namespace DG.Tweening
 		internal LoopType loopType;
 		internal Ease ease = Ease.OutQuad;
 		internal float overshoot = 1.70158f;
-		internal bool relative, unscaled, active = true, playing = true, sequenced;
+		internal bool relative, active = true, playing = true, sequenced;
 		internal TweenPhase phase;
 		internal TweenCallback onStart, onUpdate, onComplete;
 
@@ -81,14 +81,6 @@ namespace DG.Tweening
 			phase = TweenPhase.Done;
 			if (!sequenced) active = false;
 			onComplete?.Invoke();
-		}
-
-		internal void Finish()
-		{
-			if (!active || phase == TweenPhase.Done) return;
-			if (loops < 0) loops = 1;
-			delayElapsed = delay;
-			if (Begin()) Goto(LoopDuration * loops);
 		}
 
 		internal virtual void Despawn() { active = false; }
@@ -184,11 +176,9 @@ namespace DG.Tweening
 
 	public static class TweenExtensions
 	{
-		public static void Kill(this Tween t, bool complete = false)
+		public static void Kill(this Tween t, bool complete = false) // the game never completes a killed tween
 		{
-			if (t == null || !t.active || t.sequenced) return;
-			if (complete) t.Finish();
-			t.Despawn();
+			if (t != null && t.active && !t.sequenced) t.Despawn();
 		}
 
 		public static T Play<T>(this T t) where T : Tween
@@ -309,7 +299,6 @@ namespace DG.Tweening.Core
 	{
 		static DOTweenComponent instance;
 		static readonly List<Tween> tweens = new List<Tween>();
-		static float lastUnscaledTime;
 
 		internal static void Add(Tween t)
 		{
@@ -318,7 +307,6 @@ namespace DG.Tweening.Core
 				var go = new GameObject("[DOTween]");
 				DontDestroyOnLoad(go);
 				instance = go.AddComponent<DOTweenComponent>();
-				lastUnscaledTime = Time.unscaledTime;
 			}
 			tweens.Add(t);
 		}
@@ -331,12 +319,10 @@ namespace DG.Tweening.Core
 
 		void Update()
 		{
-			float dt = Time.deltaTime, unscaledDt = Time.unscaledTime - lastUnscaledTime;
-			lastUnscaledTime = Time.unscaledTime;
 			foreach (Tween t in Running()) {
 				if (!t.active || t.sequenced) continue;
 				if (t.target is UnityEngine.Object o && o == null) { t.Despawn(); continue; }
-				t.Advance(t.unscaled ? unscaledDt : dt);
+				t.Advance(Time.deltaTime);
 			}
 		}
 	}

@@ -13,7 +13,7 @@ namespace SimpleJSON
 	{
 		public virtual JSONNode this[string key] { get => null; set { } }
 		public virtual JSONNode this[int index] { get => null; set { } }
-		public virtual string Value { get => ""; set { } }
+		public virtual string Value => "";
 		public virtual int Count => 0;
 		public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
 
@@ -45,7 +45,6 @@ namespace SimpleJSON
 		internal virtual void Write(StringBuilder sb) { }
 
 		public static implicit operator JSONNode(string s) => new JSONData(s);
-		public static implicit operator string(JSONNode d) => d == null ? null : d.Value;
 
 		// A missing key's node is equal to null.
 		public static bool operator ==(JSONNode a, object b) => (b is null && a is JSONLazyCreator) || ReferenceEquals(a, b);
@@ -185,7 +184,7 @@ namespace SimpleJSON
 		public JSONData(string value) { this.value = value ?? ""; }
 		internal JSONData(string text, bool literal) { value = text; this.literal = literal; }
 
-		public override string Value { get => value; set { this.value = value ?? ""; literal = false; } }
+		public override string Value => value;
 
 		internal override void SetLiteral(string text) { value = text; literal = true; }
 
@@ -221,8 +220,6 @@ namespace SimpleJSON
 			get => new JSONLazyCreator(this, null);
 			set { var a = new JSONArray(); a.Add(null, value); Set(a); }
 		}
-
-		public override string Value { get => ""; set => Set(new JSONData(value)); }
 
 		internal override void Add(string childKey, JSONNode item)
 		{

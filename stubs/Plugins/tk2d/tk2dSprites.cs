@@ -14,7 +14,8 @@ public class tk2dSpriteDefinition
 public class tk2dSpriteCollectionData : UnityEngine.Object
 {
 	// The game's own sprite collections are art that is absent: sprites share one collection that
-	// learns each name as it is set. Definition 0 is the unnamed sprite a blank object shows.
+	// learns each name as it is set, as a blank 100 x 100 sprite. Definition 0 is the unnamed sprite
+	// a blank object shows.
 	internal static readonly tk2dSpriteCollectionData Shared = new tk2dSpriteCollectionData("");
 
 	internal readonly List<tk2dSpriteDefinition> spriteDefinitions = new List<tk2dSpriteDefinition>();
@@ -29,7 +30,7 @@ public class tk2dSpriteCollectionData : UnityEngine.Object
 	{
 		int id = spriteDefinitions.FindIndex(d => d.name == name);
 		if (id >= 0 || this != Shared) return id;
-		spriteDefinitions.Add(new tk2dSpriteDefinition { name = name });
+		spriteDefinitions.Add(new tk2dSpriteDefinition { name = name, size = new Vector2(100f, 100f) });
 		return spriteDefinitions.Count - 1;
 	}
 }
