@@ -1449,6 +1449,7 @@ public class CodingNodes : MonoBehaviour
 	private void PlayColumn(int column)
 	{
 		CodingNode[] codeNodes = GetComponentsInChildren<CodingNode>();
+		bool glowPlaced = false;
 		for(int c = 0; c < codeNodes.Length; c++)
 		{
 			CodingNode nodeInfo = codeNodes[c];
@@ -1469,7 +1470,7 @@ public class CodingNodes : MonoBehaviour
 					CodingPlayhead playHead = columnGlow.GetComponent<CodingPlayhead>();
 					playHead.isEnabled = true;
 				}
-				else
+				else if(!glowPlaced)
 				{
 					glowSeq.Kill(false);
 					tk2dSprite columnSprite = columnGlow.GetComponent<tk2dSprite>();
@@ -1482,6 +1483,7 @@ public class CodingNodes : MonoBehaviour
 					glowSeq.Append(DOTween.ToAlpha(() => columnSprite.color, x => columnSprite.color = x, 0.5f, 0.25f).SetEase(Ease.OutSine));
 					glowSeq.Play();
 				}
+				glowPlaced = true;
 
 				if(nodeInfo.transform.Find("Hex"))
 				{

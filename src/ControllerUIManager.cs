@@ -54,7 +54,6 @@ public class ControllerUIManager : UIManager
 	private float emoteDelay;
 	private float noseDelay;
 
-	[System.NonSerialized]
 	public GestureBehaviour GestureObject;
 
 	private float timeSinceUpdate;
@@ -490,8 +489,8 @@ public class ControllerUIManager : UIManager
 				break;
 		}
 
-		// Compares the full colour including alpha, which the Blink preview sets to 0 or 1.
-		if (lightPatterns[currLightPattern] == "Blink" && colorPicked.color != defaultColor && colorPicked.color != Color.white)
+		// Compares the picked colour without the alpha that the Blink preview animates.
+		if (lightPatterns[currLightPattern] == "Blink" && CuriousUtilities.SetAlpha(colorPicked.color, defaultColor.a) != defaultColor && CuriousUtilities.SetAlpha(colorPicked.color, 1f) != Color.white)
 		{
 			BadgeManager.instance.EarnBadge(new BadgeData("controller", "pro-driver"));
 		}

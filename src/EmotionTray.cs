@@ -599,14 +599,13 @@ public class EmotionTray : MonoBehaviour {
 
 			bool check2 = false;
 
-			// Either order of the two 360 rotations counts. "CounterClockwise360" also contains
-			// "Clockwise360", so the first test passes whenever a holds the counter-clockwise code
-			// and b holds either code.
-			if (a.ToString().Contains("CounterClockwise360") && b.ToString().Contains("Clockwise360")) {
+			// Either order of the two 360 rotations counts; the quotes keep "Clockwise360" from
+			// matching inside "CounterClockwise360".
+			if (a.ToString().Contains("CounterClockwise360") && b.ToString().Contains("\"Clockwise360\"")) {
 				check2 = true;
 			}
 
-			if (a.ToString().Contains("Clockwise360") && b.ToString().Contains("CounterClockwise360")) {
+			if (a.ToString().Contains("\"Clockwise360\"") && b.ToString().Contains("CounterClockwise360")) {
 				check2 = true;
 			}
 

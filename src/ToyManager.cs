@@ -228,7 +228,7 @@ public class ToyManager : MonoBehaviour {
 
     private void HandleToyPaired() {
         MakerAPI api = MakerAPI.instance;
-        StopSearching();
+        searching = false;
         HideTutorial("tut-connection-2");
 
         api.toyInput.OnInteraction -= HandleInteraction;
@@ -238,9 +238,11 @@ public class ToyManager : MonoBehaviour {
         LoadedToyID = id;
         LoadedSaveID = id;
 
+        // The searching loop plays on, muted by the Name dialog, until a new toy is named.
         if(FindToyName(id, false) == null) {
             OpenName(id, true);
         } else {
+            StopSearching();
             StartCoroutine(ConnectedTutorials());
         }
     }
@@ -303,6 +305,7 @@ public class ToyManager : MonoBehaviour {
 
     public void CloseName(bool isNewDog) {
         nameDialog.gameObject.SetActive(false);
+        StopSearching();
         if(isNewDog)
             StartCoroutine(ConnectedTutorials());
     }
