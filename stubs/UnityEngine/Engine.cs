@@ -71,6 +71,8 @@ namespace UnityEngine
 		// singletons see == null), scenes, time, pending work, PlayerPrefs and Resources caches.
 		public static void Reset()
 		{
+			// As at the end of play: every behaviour gets OnDisable and OnDestroy, then everything goes.
+			foreach (var b in behaviours.ToArray()) if (!b.destroyed) Retire(b);
 			foreach (var g in objects)
 			{
 				g.destroyed = true;

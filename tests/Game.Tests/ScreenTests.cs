@@ -18,8 +18,6 @@ public abstract class ScreenSim : Sim
 	protected ScreenSim()
 	{
 		SimulatedToy.Reset();
-		// Screens of earlier tests went with Engine.Reset, without unsubscribing from the recogniser.
-		typeof(GestureBehaviour).GetField("OnRecognition", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Boot("Loader");
 		MakerAPI.instance.logLevel = MakerLogLevel.Error;
 		foreach (var s in new[] { "connection", "coding", "codingsecond", "codingthird", "programming", "programmingsecond", "programmingthird", "controller", "controllergesture" })
