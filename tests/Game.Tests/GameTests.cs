@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using valvorio.ble;
 using Xunit;
+using static SceneParts;
 
 public class GameTests : Sim
 {
@@ -28,33 +29,6 @@ public class GameTests : Sim
 		Advance(5f);
 		Toy.Received.Clear();
 	}
-
-	static GameObject Root(string name)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	// The object at path under parent (made where missing), with the given components added.
-	static GameObject Add(GameObject parent, string path, params Type[] types)
-	{
-		var t = parent.transform;
-		foreach (var name in path.Split('/'))
-		{
-			var child = t.Find(name);
-			if (child == null)
-			{
-				child = new GameObject(name).transform;
-				child.SetParent(t, false);
-			}
-			t = child;
-		}
-		foreach (var type in types) t.gameObject.AddComponent(type);
-		return t.gameObject;
-	}
-
-	static T Add<T>(GameObject parent, string path) where T : Component => Add(parent, path, typeof(T)).GetComponent<T>();
 
 	static GameObject Bubble(GameObject assets)
 	{
