@@ -191,7 +191,6 @@ public class ToyManager : MonoBehaviour {
         connectDialog.gameObject.SetActive(false);
         if(!online) {
             HideTutorial("tut-connection-1");
-            StopSearching();
             ShowHubTutorial();
             return;
         }

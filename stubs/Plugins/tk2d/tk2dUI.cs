@@ -37,9 +37,15 @@ public class tk2dUIItem : MonoBehaviour
 	tk2dUIItem parentUIItem;
 	bool isChildOfAnotherUIItem;
 	bool isPressed;
+	tk2dUITouch touch;
 
-	// The touch that pressed the item, in screen coordinates.
-	public tk2dUITouch Touch { get; private set; }
+	// The touch on the item, in screen coordinates: while pressed it follows the pointer (Input.mousePosition).
+	public tk2dUITouch Touch {
+		get {
+			if (isPressed) touch.position = Input.mousePosition;
+			return touch;
+		}
+	}
 
 	bool TakesInput => tk2dUIManager.Instance.InputEnabled && enabled && gameObject.activeInHierarchy;
 
@@ -58,7 +64,7 @@ public class tk2dUIItem : MonoBehaviour
 	public bool Press(Vector2 position)
 	{
 		if (!TakesInput) return false;
-		Touch = new tk2dUITouch { position = position };
+		Input.mousePosition = touch.position = position;
 		isPressed = true;
 		OnDownUIItem?.Invoke(this);
 		if (isChildOfAnotherUIItem && parentUIItem != null) parentUIItem.Press(position);
@@ -81,6 +87,7 @@ public class tk2dUIItem : MonoBehaviour
 	public void Release()
 	{
 		if (!isPressed) return;
+		touch.position = Input.mousePosition;
 		isPressed = false;
 		OnReleaseUIItem?.Invoke(this);
 		if (isChildOfAnotherUIItem && parentUIItem != null) parentUIItem.Release();
