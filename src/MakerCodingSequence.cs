@@ -12,9 +12,7 @@ public class MakerCodingSequence {
 		steps.Add (step);
 	}
 
-	// The trace of the words is kept for the last sequence built only.
 	public ushort[] GetCommands () {
-		MakerSequenceQueue.debugCommandList.Clear ();
 		List<ushort> commands = new List<ushort> ();
 		foreach (MakerCodingStep step in steps) {
 			commands.AddRange (step.GetCommands ());
