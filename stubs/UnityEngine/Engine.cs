@@ -45,7 +45,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.deltaTime = 1f / 60;
 			Time.now += Time.deltaTime;
-			Time.unscaledNow += 1.0 / 60;
 			foreach (var b in behaviours.ToArray())
 				if (b.live && !b.started && !b.destroyed)
 				{
@@ -67,11 +66,11 @@ namespace UnityEngine
 			while (Time.now < end) Step();
 		}
 
-		// Forgets everything, as a fresh start of the player would: objects (silently destroyed, so the game's
-		// singletons see == null), scenes, time, pending work, PlayerPrefs and Resources caches.
+		// Forgets everything, as a fresh start of the player would: every behaviour gets OnDisable and OnDestroy as at
+		// the end of play, then objects (destroyed, so the game's singletons see == null), scenes, time, pending work,
+		// PlayerPrefs and Resources caches go.
 		public static void Reset()
 		{
-			// As at the end of play: every behaviour gets OnDisable and OnDestroy, then everything goes.
 			foreach (var b in behaviours.ToArray()) if (!b.destroyed) Retire(b);
 			foreach (var g in objects)
 			{
@@ -85,7 +84,7 @@ namespace UnityEngine
 			loads.Clear();
 			Resources.cache.Clear();
 			PlayerPrefs.Forget();
-			Time.now = Time.unscaledNow = 0;
+			Time.now = 0;
 			Time.frameCount = 0;
 			Time.deltaTime = 0;
 			Application.loadedLevelName = "";
@@ -177,6 +176,13 @@ namespace UnityEngine
 		// Calls a message method by name, private ones and those of base classes included.
 		internal static object Send(MonoBehaviour b, string name)
 		{
+			var m = Method(b, name);
+			return m == null ? null : Invoke(m, b);
+		}
+
+		// A parameterless instance method by name, private ones and those of base classes included.
+		internal static MethodInfo Method(MonoBehaviour b, string name)
+		{
 			var key = (b.GetType(), name);
 			if (!messages.TryGetValue(key, out var m))
 			{
@@ -184,7 +190,7 @@ namespace UnityEngine
 					m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 				messages[key] = m;
 			}
-			return m == null ? null : Invoke(m, b);
+			return m;
 		}
 
 		static object Invoke(MethodInfo m, object target)
@@ -269,7 +275,7 @@ namespace UnityEngine
 				&& !(t.Namespace ?? "").StartsWith("System") && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t);
 		}
 
-		static object New(Type t)
+		internal static object New(Type t)
 		{
 			var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
 			return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);

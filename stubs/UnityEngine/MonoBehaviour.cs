@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.MonoBehaviour: lifecycle messages (called by Engine) and coroutines.
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -13,9 +12,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
 		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = null;
-			for (var t = GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-				m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			var m = Engine.Method(this, methodName);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return Coroutines.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}

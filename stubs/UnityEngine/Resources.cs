@@ -3,8 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace UnityEngine
@@ -51,8 +49,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject)) return new GameObject("", true) { placeholder = true, keep = true };
 			if (type.IsAbstract || typeof(Component).IsAssignableFrom(type)) return null;
-			var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
-			return (Object)(ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type));
+			return (Object)Cloner.New(type);
 		}
 
 		public static void UnloadAsset(Object assetToUnload)

@@ -3,11 +3,11 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double now, unscaledNow;
+		internal static double now;
 
 		public static float deltaTime { get; internal set; }
 		public static float time => (float)now;
-		public static float unscaledTime => (float)unscaledNow;
+		public static float unscaledTime => (float)now; // nothing scales time here
 		public static int frameCount { get; internal set; }
 	}
 }
