@@ -22,14 +22,6 @@ public class GameTests : Sim
 		if (sectionDone != null) SaveManager.AddSectionComplete(sectionDone);
 	}
 
-	// The toy is found, paired and set up through ToyManager, as after the connect dialog.
-	static void Pair()
-	{
-		ToyManager.instance.CloseConnect(true);
-		Advance(5f);
-		Toy.Received.Clear();
-	}
-
 	static GameObject Bubble(GameObject assets)
 	{
 		var bubble = Add(assets, "Bubble");
@@ -91,7 +83,7 @@ public class GameTests : Sim
 		tray.Lockin = Add<FetchGameLock>(scene, "Lock");
 		var boundary = Add<BoxCollider2D>(scene, "PhysicsBoundary");
 		scene.SetActive(true);
-		Pair();
+		Online();
 
 		// The centred item is swiped up and let go: its copy flies; the physics reports where it goes.
 		var focused = tray.focusedItem;
@@ -175,7 +167,7 @@ public class GameTests : Sim
 	{
 		Open("HouseGame", "house");
 		var tray = House();
-		Pair();
+		Online();
 		Advance(0.5f);
 		Place(tray, "paint-yellow", new Vector3(0, 900, 0));
 		Tap(tray.Tabs[1]);
@@ -205,7 +197,7 @@ public class GameTests : Sim
 	{
 		Open("HouseGame", "house");
 		var tray = House();
-		Pair();
+		Online();
 		Tap(tray.Tabs[1]);
 		Advance(1f);
 		Tap(Button(tray, "floor-food"));
@@ -277,7 +269,7 @@ public class GameTests : Sim
 		Open("SimonGame", "ditto");
 		foreach (var input in new[] { MakerToyInputCode.LeftEar, MakerToyInputCode.RightEar, MakerToyInputCode.Tail }) Toy.Press(input);
 		var tray = Simon();
-		Pair();
+		Online();
 		var steps = (List<string>)typeof(SimonGameTray).GetField("steps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tray);
 
 		// Round 1: the right step fills its hex, and the round is won.

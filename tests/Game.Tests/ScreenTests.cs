@@ -27,16 +27,6 @@ public abstract class ScreenSim : Sim
 		Prefabs.gameObject.SetActive(false);
 	}
 
-	// Online (the Connect dialog's choice): the toy is found, paired and set up, its files merged.
-	protected static void Online()
-	{
-		ToyManager.instance.CloseConnect(true);
-		Advance(6f);
-		Assert.Equal(ToyManager.DogStatus.Connected, ToyManager.instance.dogStatus);
-		Assert.False(ToyManager.instance.GetIsMerging());
-		Toy.Received.Clear();
-	}
-
 	// The object at path under parent (made along the way), with the components it lacks.
 	protected static GameObject Obj(Transform parent, string path, params Type[] types)
 	{

@@ -21,6 +21,16 @@ public abstract class Sim : IDisposable
 	protected static void Boot(string scene = "Init") => Engine.Boot(scene);
 	protected static void Advance(float seconds) => Engine.Advance(seconds);
 
+	// Online (the Connect dialog's choice): the toy is found, paired and set up, its files merged.
+	protected static void Online()
+	{
+		ToyManager.instance.CloseConnect(true);
+		Advance(6f);
+		Assert.Equal(ToyManager.DogStatus.Connected, ToyManager.instance.dogStatus);
+		Assert.False(ToyManager.instance.GetIsMerging());
+		valvorio.ble.SimulatedToy.Instance.Received.Clear();
+	}
+
 	protected static void Frames(int count = 1)
 	{
 		for (int i = 0; i < count; i++) Engine.Step();
