@@ -17,9 +17,12 @@ static class SceneParts
 		return go;
 	}
 
-	public static GameObject Add(GameObject parent, string path, params Type[] types)
+	public static GameObject Add(GameObject parent, string path, params Type[] types) => Add(parent.transform, path, types);
+
+	// The object at path under parent (made where missing), with the components it lacks.
+	public static GameObject Add(Transform parent, string path, params Type[] types)
 	{
-		var t = parent.transform;
+		var t = parent;
 		foreach (var name in path.Split('/'))
 		{
 			var child = t.Find(name);
@@ -30,7 +33,7 @@ static class SceneParts
 			}
 			t = child;
 		}
-		foreach (var type in types) t.gameObject.AddComponent(type);
+		foreach (var type in types) if (t.GetComponent(type) == null) t.gameObject.AddComponent(type);
 		return t.gameObject;
 	}
 

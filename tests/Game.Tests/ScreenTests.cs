@@ -27,24 +27,6 @@ public abstract class ScreenSim : Sim
 		Prefabs.gameObject.SetActive(false);
 	}
 
-	// The object at path under parent (made along the way), with the components it lacks.
-	protected static GameObject Obj(Transform parent, string path, params Type[] types)
-	{
-		Transform t = parent;
-		foreach (var name in path.Split('/'))
-		{
-			var next = t == null ? null : t.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.SetParent(t, false);
-			}
-			t = next;
-		}
-		foreach (var type in types) if (t.GetComponent(type) == null) t.gameObject.AddComponent(type);
-		return t.gameObject;
-	}
-
 	// A screen object of the scene, inactive until Activate.
 	protected static T Make<T>(string name) where T : Component
 	{
@@ -68,7 +50,7 @@ public abstract class ScreenSim : Sim
 			var t = f.FieldType;
 			if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsDefined(typeof(HideInInspector)) || f.GetValue(c) is UnityEngine.Object o && o != null
 				|| t != typeof(GameObject) && (t.IsAbstract || !typeof(Component).IsAssignableFrom(t))) continue;
-			var go = Obj(c.transform, f.Name);
+			var go = SceneParts.Add(c.transform, f.Name);
 			object v = t == typeof(GameObject) ? go : go.GetComponent(t) ?? go.AddComponent(t);
 			f.SetValue(c, v);
 			if (depth > 0 && v is Component child && !(v is Transform)) Fill(child, depth - 1);
@@ -117,34 +99,34 @@ public class CodingTests : ScreenSim
 	// The Coding scene's part: the grid (CodingNodes), the tray (CodingTray), the gesture panel and their prefabs.
 	void Build()
 	{
-		var hex = Obj(Prefabs, "Hex", typeof(tk2dSprite), typeof(tk2dUIItem), typeof(HexInfo));
+		var hex = SceneParts.Add(Prefabs, "Hex", typeof(tk2dSprite), typeof(tk2dUIItem), typeof(HexInfo));
 		foreach (var child in new[] { "Border", "Border/Pip1", "Border/Pip2", "Border/Pip3", "Border/Pip4", "Icon", "Glow" })
-			Obj(hex.transform, child, typeof(tk2dSprite));
-		var particle = Obj(Prefabs, "Particle", typeof(tk2dSprite));
+			SceneParts.Add(hex.transform, child, typeof(tk2dSprite));
+		var particle = SceneParts.Add(Prefabs, "Particle", typeof(tk2dSprite));
 		nodes = Make<CodingNodes>("Nodes");
 		tray = Make<CodingTray>("Tray");
 		var gestures = Make<CodingGestures>("Gestures");
 		var confirm = Make<CodingConfirm>("Confirm");
 		nodes.HexPrefab = tray.HexPrefab = hex;
-		nodes.NodePrefab = Obj(Prefabs, "Node", typeof(tk2dSprite), typeof(CodingNode), typeof(MeshRenderer), typeof(MeshFilter));
-		nodes.ResetPrefab = Obj(Prefabs, "Reset");
-		Obj(Prefabs, "Reset/ResetButton/Icon");
-		Obj(Prefabs, "Reset/ResetButton", typeof(tk2dUIItem));
-		nodes.ConnectionPrefab = Obj(Prefabs, "Connection", typeof(tk2dSprite));
-		Obj(Prefabs, "Connection/Link", typeof(tk2dSprite));
-		nodes.PlayheadPrefab = Obj(Prefabs, "Playhead/Spinner").transform.parent.gameObject;
-		nodes.GlowPrefab = Obj(Prefabs, "ColumnGlow", typeof(tk2dSprite), typeof(CodingPlayhead));
+		nodes.NodePrefab = SceneParts.Add(Prefabs, "Node", typeof(tk2dSprite), typeof(CodingNode), typeof(MeshRenderer), typeof(MeshFilter));
+		nodes.ResetPrefab = SceneParts.Add(Prefabs, "Reset");
+		SceneParts.Add(Prefabs, "Reset/ResetButton/Icon");
+		SceneParts.Add(Prefabs, "Reset/ResetButton", typeof(tk2dUIItem));
+		nodes.ConnectionPrefab = SceneParts.Add(Prefabs, "Connection", typeof(tk2dSprite));
+		SceneParts.Add(Prefabs, "Connection/Link", typeof(tk2dSprite));
+		nodes.PlayheadPrefab = SceneParts.Add(Prefabs, "Playhead/Spinner").transform.parent.gameObject;
+		nodes.GlowPrefab = SceneParts.Add(Prefabs, "ColumnGlow", typeof(tk2dSprite), typeof(CodingPlayhead));
 		nodes.GlowPrefab.GetComponent<CodingPlayhead>().ParticlePrefab = tray.ParticlePrefab = particle;
 		nodes.tileWidth = nodes.tileHeight = 200f;
 		nodes.Tray = tray;
 		nodes.Confirm = confirm;
 		tray.Nodes = gestures.Nodes = confirm.Nodes = nodes;
-		tray.EmptyHexPrefab = Obj(Prefabs, "EmptyHex", typeof(tk2dSprite));
-		Obj(Prefabs, "EmptyHex/Icon", typeof(tk2dSprite));
+		tray.EmptyHexPrefab = SceneParts.Add(Prefabs, "EmptyHex", typeof(tk2dSprite));
+		SceneParts.Add(Prefabs, "EmptyHex/Icon", typeof(tk2dSprite));
 		foreach (var name in new[] { "SelectorCodeExtension", "SelectorDogExtension", "NodeCodeExtension", "NodeDogExtension" })
-			Obj(tray.transform, name, typeof(tk2dSlicedSprite));
-		Obj(gestures.transform, "Grid/Gesture", typeof(tk2dSprite));
-		Obj(gestures.transform, "GestureScroller", typeof(BoxCollider2D));
+			SceneParts.Add(tray.transform, name, typeof(tk2dSlicedSprite));
+		SceneParts.Add(gestures.transform, "Grid/Gesture", typeof(tk2dSprite));
+		SceneParts.Add(gestures.transform, "GestureScroller", typeof(BoxCollider2D));
 		Activate(nodes, tray, gestures, confirm);
 	}
 
@@ -211,24 +193,24 @@ public class EmotionTests : ScreenSim
 	// The Emotion scene's part: the manager, the tray with its prefabs and one body location, the Nose.
 	void Build()
 	{
-		var button = Obj(Prefabs, "TrayButton", typeof(EmotionInfo), typeof(tk2dSprite), typeof(tk2dUIItem));
-		foreach (var child in new[] { "Trash", "Border", "Icon" }) Obj(button.transform, child, typeof(tk2dSprite));
+		var button = SceneParts.Add(Prefabs, "TrayButton", typeof(EmotionInfo), typeof(tk2dSprite), typeof(tk2dUIItem));
+		foreach (var child in new[] { "Trash", "Border", "Icon" }) SceneParts.Add(button.transform, child, typeof(tk2dSprite));
 		var ui = Make<EmotionUIManager>("EmotionUIManager");
 		ui.emotionTray = tray = Make<EmotionTray>("Tray");
 		tray.TrayButtonPrefab = button;
-		tray.ParticlePrefab = Obj(Prefabs, "Particle", typeof(tk2dSprite));
-		tray.PopupPrefab = Obj(Prefabs, "Popup/Flipper", typeof(tk2dSprite)).transform.parent.gameObject;
-		Obj(Prefabs, "Popup/Bubble", typeof(tk2dSlicedSprite));
-		Obj(Prefabs, "Popup/Bubble/Shadow", typeof(tk2dSlicedSprite));
-		Obj(Prefabs, "Popup/Bubble/Slots");
-		tray.PopupSlotPrefab = Obj(Prefabs, "PopupSlot/Text", typeof(Text)).transform.parent.gameObject;
-		Obj(Prefabs, "PopupSlot/Slot", typeof(EmotionDropZone));
-		tray.EmptyTraySlotPrefab = Obj(Prefabs, "EmptySlot", typeof(MeshRenderer));
-		Obj(Prefabs, "EmptySlot/Icon", typeof(tk2dSprite));
-		nose = Obj(tray.transform, "Nose", typeof(tk2dUIItem), typeof(tk2dSprite)).GetComponent<tk2dUIItem>();
-		Obj(nose.transform, "Circle", typeof(tk2dSprite));
-		Obj(nose.transform, "Pulse", typeof(EmotionLocationPulse));
-		Obj(nose.transform, "Signal", typeof(EmotionLocationSignal)).GetComponent<EmotionLocationSignal>().SignalPrefab = Obj(Prefabs, "Line", typeof(tk2dSprite));
+		tray.ParticlePrefab = SceneParts.Add(Prefabs, "Particle", typeof(tk2dSprite));
+		tray.PopupPrefab = SceneParts.Add(Prefabs, "Popup/Flipper", typeof(tk2dSprite)).transform.parent.gameObject;
+		SceneParts.Add(Prefabs, "Popup/Bubble", typeof(tk2dSlicedSprite));
+		SceneParts.Add(Prefabs, "Popup/Bubble/Shadow", typeof(tk2dSlicedSprite));
+		SceneParts.Add(Prefabs, "Popup/Bubble/Slots");
+		tray.PopupSlotPrefab = SceneParts.Add(Prefabs, "PopupSlot/Text", typeof(Text)).transform.parent.gameObject;
+		SceneParts.Add(Prefabs, "PopupSlot/Slot", typeof(EmotionDropZone));
+		tray.EmptyTraySlotPrefab = SceneParts.Add(Prefabs, "EmptySlot", typeof(MeshRenderer));
+		SceneParts.Add(Prefabs, "EmptySlot/Icon", typeof(tk2dSprite));
+		nose = SceneParts.Add(tray.transform, "Nose", typeof(tk2dUIItem), typeof(tk2dSprite)).GetComponent<tk2dUIItem>();
+		SceneParts.Add(nose.transform, "Circle", typeof(tk2dSprite));
+		SceneParts.Add(nose.transform, "Pulse", typeof(EmotionLocationPulse));
+		SceneParts.Add(nose.transform, "Signal", typeof(EmotionLocationSignal)).GetComponent<EmotionLocationSignal>().SignalPrefab = SceneParts.Add(Prefabs, "Line", typeof(tk2dSprite));
 		tray.Locations = new[] { nose };
 		Activate(ui, tray);
 		Advance(1.5f);
@@ -309,17 +291,17 @@ public class ControllerTests : ScreenSim
 	void Build()
 	{
 		ui = Make<ControllerUIManager>("ControllerUIManager");
-		ui.controlItems = new[] { "LeftStick", "RightStick" }.Select(n => Obj(ui.transform, "Sticks/" + n, typeof(tk2dUIItem), typeof(ControlItem)).GetComponent<tk2dUIItem>()).ToArray();
-		ui.colorArrows = new[] { "Arrow-Up", "Arrow-Down" }.Select(n => Obj(ui.transform, n, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
-		Obj(ui.transform, "colorWheel", typeof(tk2dSpriteFromTexture)).GetComponent<tk2dSpriteFromTexture>().texture = new Texture2D(625, 625);
-		foreach (var input in new[] { "Nose", "Left Ear", "Right Ear", "Tail", "Face", "Back", "Head" }) Obj(ui.transform, "DogStatus/" + input, typeof(tk2dSprite));
-		foreach (var axis in new[] { "x", "y", "z", "position" }) Obj(ui.transform, "Readout/" + axis, typeof(Text));
-		Obj(ui.transform, "gestureItem/Gesture", typeof(tk2dSprite));
-		var trail = Obj(ui.transform, "trailObject", typeof(TrailRenderer), typeof(RadiateRings));
-		Obj(trail.transform, "Circle", typeof(tk2dSprite));
-		trail.GetComponent<RadiateRings>().RingPrefab = Obj(Prefabs, "Ring", typeof(tk2dSprite));
-		var emotion = Obj(ui.transform, "EmotionButton", typeof(tk2dUIItem), typeof(tk2dSprite));
-		Obj(emotion.transform, "Icon", typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("eHappy");
+		ui.controlItems = new[] { "LeftStick", "RightStick" }.Select(n => SceneParts.Add(ui.transform, "Sticks/" + n, typeof(tk2dUIItem), typeof(ControlItem)).GetComponent<tk2dUIItem>()).ToArray();
+		ui.colorArrows = new[] { "Arrow-Up", "Arrow-Down" }.Select(n => SceneParts.Add(ui.transform, n, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
+		SceneParts.Add(ui.transform, "colorWheel", typeof(tk2dSpriteFromTexture)).GetComponent<tk2dSpriteFromTexture>().texture = new Texture2D(625, 625);
+		foreach (var input in new[] { "Nose", "Left Ear", "Right Ear", "Tail", "Face", "Back", "Head" }) SceneParts.Add(ui.transform, "DogStatus/" + input, typeof(tk2dSprite));
+		foreach (var axis in new[] { "x", "y", "z", "position" }) SceneParts.Add(ui.transform, "Readout/" + axis, typeof(Text));
+		SceneParts.Add(ui.transform, "gestureItem/Gesture", typeof(tk2dSprite));
+		var trail = SceneParts.Add(ui.transform, "trailObject", typeof(TrailRenderer), typeof(RadiateRings));
+		SceneParts.Add(trail.transform, "Circle", typeof(tk2dSprite));
+		trail.GetComponent<RadiateRings>().RingPrefab = SceneParts.Add(Prefabs, "Ring", typeof(tk2dSprite));
+		var emotion = SceneParts.Add(ui.transform, "EmotionButton", typeof(tk2dUIItem), typeof(tk2dSprite));
+		SceneParts.Add(emotion.transform, "Icon", typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("eHappy");
 		ui.items = new[] { emotion.GetComponent<tk2dUIItem>() };
 		Activate(ui);
 		Advance(0.5f);
