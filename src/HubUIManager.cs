@@ -66,9 +66,8 @@ public class HubUIManager : UIManager
 		case "BadgeButton":
 			LoaderManager.instance.LoadScene("Badge");
 			break;
-		// Matched so the tap still plays the click sound and reaches the base handler, but it does
-		// nothing else.
 		case "VideoButton":
+			LoaderManager.instance.LoadScene("Video");
 			break;
 		case "GameButton":
 			// The tutorial step is hidden only when it is the current one, so other tutorials stay
@@ -127,14 +126,14 @@ public class HubUIManager : UIManager
 
 		// Children fade in only after the panel has finished scaling in, so their content never
 		// shows outside the panel while it grows.
-		foreach(tk2dSprite sprite in GameHub.GetComponentsInChildren<tk2dSprite>())
+		foreach(tk2dSprite sprite in GameHub.GetComponentsInChildren<tk2dSprite>(true))
 		{
 			DOTween.Kill(sprite.gameObject.GetInstanceID());
 			sprite.color = CuriousUtilities.SetAlpha(sprite.color, 0);
 			DOTween.ToAlpha(()=> sprite.color, x=> sprite.color = x, 1, dur).SetEase(Ease.OutCubic).SetId(sprite.gameObject.GetInstanceID()).SetDelay(dur);
 		}
 
-		foreach(Text txt in GameHub.GetComponentsInChildren<Text>())
+		foreach(Text txt in GameHub.GetComponentsInChildren<Text>(true))
 		{
 			DOTween.Kill(txt.gameObject.GetInstanceID());
 			txt.color = CuriousUtilities.SetAlpha(txt.color, 0);

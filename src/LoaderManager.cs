@@ -170,7 +170,7 @@ public class LoaderManager : MonoBehaviour {
         .SetDelay(0.25f)
         .OnComplete(() => LoadSceneReady(sceneName));
 
-        tk2dSprite[] sprites = Loader.GetComponentsInChildren<tk2dSprite>();
+        tk2dSprite[] sprites = Loader.GetComponentsInChildren<tk2dSprite>(true);
         for(int i = 0; i < sprites.Length; i++) {
             // GetComponentsInChildren also returns the loader sprite itself, which is already
             // faded above.

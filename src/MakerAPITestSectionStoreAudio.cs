@@ -97,7 +97,6 @@ public class MakerAPITestSectionStoreAudio : MakerAPITestSection {
 	{
 		api.Log(MakerLogLevel.Warning, "BKT Stored");
 		progressInfo.text = "Complete!";
-		api.slotsManager.OnFileTransferComplete -= HandleFileTransferComplete;
 	}
 
 }

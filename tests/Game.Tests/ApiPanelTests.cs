@@ -322,7 +322,7 @@ public class ApiPanelTests : Sim
 		Assert.Equal("Complete!", Ui.Label(personality.progressIndicator.transform));
 		personality.gameObject.SetActive(false);
 
-		// The audio panel stops listening once a transfer is complete, so its handlers do not pile up.
+		// The audio panel listens while enabled, so each of two stores completes and is logged once.
 		var output = new StringWriter();
 		var console = Console.Out;
 		Console.SetOut(output);
@@ -335,8 +335,9 @@ public class ApiPanelTests : Sim
 		Ui.Tap(audio, "13-Store-0");
 		Advance(1f);
 		Console.SetOut(console);
+		Assert.Equal("Complete!", Ui.Label(audio.progressIndicator.transform));
 		Assert.Equal(audio.audioFiles[0].bytes, Toy.Slots[(MakerSlotType.A18, 13)]);
-		Assert.Equal(1, Printed(output, "BKT Stored"));
+		Assert.Equal(2, Printed(output, "BKT Stored"));
 		Ui.Tap(audio, "12-Play");
 		Assert.Equal((ushort)(959 + 12), BitConverter.ToUInt16(Ui.Sent(AppToToyOpCodes.PlayAudioSequence).Single(), 1));
 	}

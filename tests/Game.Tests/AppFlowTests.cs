@@ -69,11 +69,16 @@ public class AppFlowTests : Sim, IDisposable
 		Boot();
 		Frames(3);
 		var blocker = LoaderManager.instance.transform.Find("LoaderCamera/Anchor (MiddleCenter)/InputBlocker").gameObject;
+		var dot = LoaderManager.instance.transform.Find("LoaderCamera/Anchor (MiddleCenter)/Loader/Dot").GetComponent<tk2dSprite>();
 		Tap(UIManager.instance, "PlayButton");
 		Assert.True(blocker.activeSelf);
 		Advance(0.4f);
 		Assert.Equal("Title", Application.loadedLevelName);
-		Advance(1f);
+		// The loading dots fade in with the loader while the scene loads.
+		float dotAlpha = 0;
+		for (float end = Time.time + 1f; Time.time < end; Frames())
+			dotAlpha = Math.Max(dotAlpha, dot.color.a);
+		Assert.Equal(1f, dotAlpha);
 		Assert.Equal("Hub", Application.loadedLevelName);
 		Assert.False(blocker.activeSelf);
 		Assert.Same(Music("hub"), Playing);
@@ -88,18 +93,24 @@ public class AppFlowTests : Sim, IDisposable
 		Assert.Empty(Toy.Received);
 		Assert.Empty(MakerAPI.instance.discoveredToys);
 
+		// The panel's content (a game button and its label in the scene) fades out on close and back in on reopen.
 		var hub = (HubUIManager)UIManager.instance;
+		var gameButton = SceneParts.Add(hub.GameHub.transform, "FetchGameButton", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+		var label = SceneParts.Add(gameButton.transform, "Label", typeof(Text)).GetComponent<Text>();
 		Tap(hub.CloseHubButton);
 		Advance(0.5f);
 		Assert.False(hub.GameHub.gameObject.activeSelf);
+		Assert.Equal(0f, label.color.a);
 		Tap(hub, "GameButton");
 		Advance(0.5f);
 		Assert.True(hub.GameHub.gameObject.activeSelf);
+		Assert.Equal(1f, gameButton.color.a);
+		Assert.Equal(1f, label.color.a);
 
 		Assert.False(SaveManager.CheckBadgeEarned("games", "playtime-101"));
 		foreach (var (button, scene, music) in new[] {
 			("EmotionButton", "Emotion", "ambient"), ("CodingButton", "Coding", "ambient"), ("ControllerButton", "Controller", "ambient"),
-			("BadgeButton", "Badge", "ambient"), ("InformationButton", "Legal", "ambient"), ("FetchGameButton", "FetchGame", "game"),
+			("BadgeButton", "Badge", "ambient"), ("VideoButton", "Video", "ambient"), ("InformationButton", "Legal", "ambient"), ("FetchGameButton", "FetchGame", "game"),
 			("HouseGameButton", "HouseGame", "game"), ("SimonGameButton", "SimonGame", "game") })
 		{
 			Tap(UIManager.instance, button);
