@@ -81,38 +81,55 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		// Row 0 is the bottom row, as in Unity; a texture with no pixels (a blank placeholder) reads clear.
+		Color[] pixels;
+
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-		// The image is not decoded: only its size is read from a PNG or JPEG header.
+		static int BigEndian(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+
+		static int Paeth(int a, int b, int c)
+		{
+			int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+			return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
+		}
+
+		// Decodes a PNG of 8-bit RGB or RGBA, not interlaced; any other image is refused.
 		public bool LoadImage(byte[] bytes)
 		{
-			int w = 0, h = 0;
-			if (bytes.Length >= 24 && bytes[0] == 0x89 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G')
+			if (bytes.Length < 33 || bytes[0] != 0x89 || bytes[1] != 'P' || bytes[2] != 'N' || bytes[3] != 'G') return false;
+			int w = BigEndian(bytes, 16), h = BigEndian(bytes, 20), channels = bytes[25] == 2 ? 3 : bytes[25] == 6 ? 4 : 0;
+			if (w <= 0 || h <= 0 || bytes[24] != 8 || channels == 0 || bytes[28] != 0) return false;
+			var data = new MemoryStream();
+			for (int i = 8; i + 8 <= bytes.Length; i += 12 + BigEndian(bytes, i))
+				if (Encoding.ASCII.GetString(bytes, i + 4, 4) == "IDAT") data.Write(bytes, i + 8, BigEndian(bytes, i));
+			data.Position = 0;
+			using var z = new System.IO.Compression.ZLibStream(data, System.IO.Compression.CompressionMode.Decompress);
+			int stride = w * channels;
+			byte[] row = new byte[stride], prev = new byte[stride];
+			var decoded = new Color[w * h];
+			for (int y = 0; y < h; y++)
 			{
-				w = bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19];
-				h = bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23];
-			}
-			else if (bytes.Length > 4 && bytes[0] == 0xFF && bytes[1] == 0xD8)
-			{
-				// walk the segments to a start-of-frame marker (C0..CF but C4, C8, CC)
-				for (int i = 2; i + 9 < bytes.Length && bytes[i] == 0xFF; i += 2 + (bytes[i + 2] << 8 | bytes[i + 3]))
+				int filter = z.ReadByte();
+				z.ReadExactly(row);
+				for (int i = 0; i < stride; i++)
 				{
-					byte m = bytes[i + 1];
-					if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-					{
-						h = bytes[i + 5] << 8 | bytes[i + 6];
-						w = bytes[i + 7] << 8 | bytes[i + 8];
-						break;
-					}
+					int a = i >= channels ? row[i - channels] : 0, b = prev[i], c = i >= channels ? prev[i - channels] : 0;
+					row[i] += (byte)(filter switch { 1 => a, 2 => b, 3 => (a + b) / 2, 4 => Paeth(a, b, c), _ => 0 });
 				}
+				for (int x = 0; x < w; x++)
+				{
+					int p = x * channels;
+					decoded[(h - 1 - y) * w + x] = new Color(row[p] / 255f, row[p + 1] / 255f, row[p + 2] / 255f, channels == 4 ? row[p + 3] / 255f : 1f);
+				}
+				(prev, row) = (row, prev);
 			}
-			if (w <= 0 || h <= 0) return false;
-			width = w; height = h;
+			pixels = decoded; width = w; height = h;
 			return true;
 		}
 
-		// No pixels are decoded: every pixel reads as clear.
-		public Color GetPixel(int x, int y) => Color.clear;
+		// Coordinates outside the texture repeat, Unity's default wrap mode.
+		public Color GetPixel(int x, int y) => pixels == null ? Color.clear : pixels[(y % height + height) % height * width + (x % width + width) % width];
 	}
 
 	public class Sprite : Object { }

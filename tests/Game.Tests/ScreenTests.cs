@@ -293,7 +293,10 @@ public class ControllerTests : ScreenSim
 		ui = Make<ControllerUIManager>("ControllerUIManager");
 		ui.controlItems = new[] { "LeftStick", "RightStick" }.Select(n => SceneParts.Add(ui.transform, "Sticks/" + n, typeof(tk2dUIItem), typeof(ControlItem)).GetComponent<tk2dUIItem>()).ToArray();
 		ui.colorArrows = new[] { "Arrow-Up", "Arrow-Down" }.Select(n => SceneParts.Add(ui.transform, n, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
-		SceneParts.Add(ui.transform, "colorWheel", typeof(tk2dSpriteFromTexture)).GetComponent<tk2dSpriteFromTexture>().texture = new Texture2D(625, 625);
+		// The wheel's art: a grey centre, orange above it and green below.
+		var wheel = new Texture2D(0, 0);
+		wheel.LoadImage(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "wheel.png")));
+		SceneParts.Add(ui.transform, "colorWheel", typeof(tk2dSpriteFromTexture)).GetComponent<tk2dSpriteFromTexture>().texture = wheel;
 		foreach (var input in new[] { "Nose", "Left Ear", "Right Ear", "Tail", "Face", "Back", "Head" }) SceneParts.Add(ui.transform, "DogStatus/" + input, typeof(tk2dSprite));
 		foreach (var axis in new[] { "x", "y", "z", "position" }) SceneParts.Add(ui.transform, "Readout/" + axis, typeof(Text));
 		SceneParts.Add(ui.transform, "gestureItem/Gesture", typeof(tk2dSprite));
@@ -343,13 +346,22 @@ public class ControllerTests : ScreenSim
 		Assert.Equal(CodeManager.BuildCode("gesture-v").GetCommands(), Words(AppToToyOpCodes.EnqueueSequenceCommand));
 	}
 
-	// pro-driver needs Blink with a colour picked off the wheel's centre; Blink alone at the centre earns nothing.
+	// pro-driver needs Blink with a colour picked off the wheel's centre: Blink at the centre earns nothing; a pick
+	// above the centre sends the wheel's orange to the toy, and Blink with it earns the badge.
 	[Fact]
-	public void BlinkAtTheWheelCentreEarnsNoProDriver()
+	public void ProDriverNeedsBlinkWithAColourPickedOffTheCentre()
 	{
+		Online();
 		Build();
 		Tap(ui.colorArrows[1]);
 		Advance(2f);
 		Assert.False(SaveManager.CheckBadgeEarned("controller", "pro-driver"));
+
+		Toy.Received.Clear();
+		ui.colorWheel.Press(ui.colorWheel.transform.position + Vector3.up * 200f);
+		Advance(0.5f);
+		ui.colorWheel.Lift();
+		Assert.Contains(Toy.Received, p => p.SequenceEqual(new byte[] { (byte)AppToToyOpCodes.SetLED, 242, 94, 44 }));
+		Assert.True(SaveManager.CheckBadgeEarned("controller", "pro-driver"));
 	}
 }
