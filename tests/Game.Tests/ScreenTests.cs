@@ -71,12 +71,6 @@ public abstract class ScreenSim : Sim
 		item.Lift();
 	}
 
-	protected static void Tap(tk2dUIItem item)
-	{
-		item.Press(item.transform.position);
-		item.Lift();
-	}
-
 	protected static ushort[] Words(AppToToyOpCodes op) => Toy.Received.Where(p => p[0] == (byte)op)
 		.SelectMany(p => Enumerable.Range(0, (p.Length - 1) / 2).Select(i => BitConverter.ToUInt16(p, 1 + i * 2))).ToArray();
 
@@ -190,9 +184,17 @@ public class EmotionTests : ScreenSim
 	EmotionTray tray;
 	tk2dUIItem nose;
 
-	// The Emotion scene's part: the manager, the tray with its prefabs and one body location, the Nose.
+	EmotionProfileMenu menu;
+
+	// The Emotion scene's part: the manager, the tray with its prefabs and one body location, the Nose; the profile
+	// menu, closed, so its buttons' colliders are off.
 	void Build()
 	{
+		menu = Make<EmotionProfileMenu>("ProfileMenu");
+		SceneParts.Add(menu.transform, "Empty", typeof(tk2dSprite));
+		menu.items = new[] { menu.gameObject.AddComponent<tk2dUIItem>() }.Concat(new[] { "Profile1Button", "Profile2Button", "Profile3Button" }
+			.Select(n => SceneParts.Add(menu.transform, n, typeof(tk2dUIItem), typeof(tk2dSprite), typeof(BoxCollider2D)).GetComponent<tk2dUIItem>())).ToArray();
+		foreach (var collider in menu.GetComponentsInChildren<Collider2D>(true)) collider.enabled = false;
 		var button = SceneParts.Add(Prefabs, "TrayButton", typeof(EmotionInfo), typeof(tk2dSprite), typeof(tk2dUIItem));
 		foreach (var child in new[] { "Trash", "Border", "Icon" }) SceneParts.Add(button.transform, child, typeof(tk2dSprite));
 		var ui = Make<EmotionUIManager>("EmotionUIManager");
@@ -212,7 +214,8 @@ public class EmotionTests : ScreenSim
 		SceneParts.Add(nose.transform, "Pulse", typeof(EmotionLocationPulse));
 		SceneParts.Add(nose.transform, "Signal", typeof(EmotionLocationSignal)).GetComponent<EmotionLocationSignal>().SignalPrefab = SceneParts.Add(Prefabs, "Line", typeof(tk2dSprite));
 		tray.Locations = new[] { nose };
-		Activate(ui, tray);
+		menu.tray = tray;
+		Activate(ui, tray, menu);
 		Advance(1.5f);
 	}
 
@@ -243,6 +246,15 @@ public class EmotionTests : ScreenSim
 		for (int i = 0; i < 300 && tray.transform.Find("Popup") == null; i++) Frames(1);
 		Assert.NotNull(tray.transform.Find("Popup"));
 		Assert.Equal(6, nose.transform.Find("Signal").childCount);
+
+		// A tap on a profile button of the closed menu switches nothing; with the menu open it loads that profile.
+		var profile2 = menu.items[2];
+		Tap(profile2);
+		Assert.Equal("CUSTOM_1", ToyManager.instance.LoadedProfile);
+		Tap(menu.items[0]);
+		Advance(0.5f);
+		Tap(profile2);
+		Assert.Equal("CUSTOM_2", ToyManager.instance.LoadedProfile);
 	}
 
 	// Each input feeds its interactions (both ears share Ear, Tap 7+ feeds the 8-plus taps), an emotion its

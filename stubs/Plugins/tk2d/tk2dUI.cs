@@ -47,7 +47,9 @@ public class tk2dUIItem : MonoBehaviour
 		}
 	}
 
-	bool TakesInput => tk2dUIManager.Instance.InputEnabled && enabled && gameObject.activeInHierarchy;
+	// A touch reaches an item through its collider, so an item whose Collider2D is disabled takes none.
+	bool TakesInput => tk2dUIManager.Instance.InputEnabled && enabled && gameObject.activeInHierarchy
+		&& Array.TrueForAll(GetComponents<Collider2D>(), c => c.enabled);
 
 	// A press on an item with a parent item also presses the parent (a scroll area's background
 	// sees the drag); the click stays the item's own.
