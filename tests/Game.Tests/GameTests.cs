@@ -118,13 +118,28 @@ public class GameTests : Sim
 		Add(bg, "Wall/Wallpaper", typeof(Image));
 		Add(bg, "Wall/Text1", typeof(Text));
 		Add(bg, "Wall/Text2", typeof(Text));
-		var prop = Add(assets, "Prop", typeof(HouseGameWindow));
-		tray.TrayButtonPrefab = Add(assets, "TrayButton", typeof(tk2dSprite), typeof(Renderer));
+		tray.TrayButtonPrefab = Add(assets, "TrayButton", typeof(tk2dSprite), typeof(Renderer), typeof(BoxCollider2D));
 		tray.EmptyTraySlotPrefab = tray.ParticlePrefab = particle;
 		tray.BackgroundPrefab = bg;
 		tray.BubblePrefab = Bubble(assets);
-		tray.FateBugPrefab = tray.FateClockPrefab = tray.FateLavaLampPrefab = tray.FateGearsPrefab = prop;
-		tray.AnimWindowPrefab = tray.AnimLaptopPrefab = tray.AnimStereoPrefab = tray.AnimLightPrefab = prop;
+		// Each prop with its own class and the parts that class looks up.
+		tray.FateBugPrefab = Add(assets, "Bug", typeof(FateAnimator), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(HouseGameBug));
+		tray.FateClockPrefab = Add(assets, "Clock", typeof(FateAnimator), typeof(HouseGameClock));
+		Add(tray.FateClockPrefab, "MinuteHand");
+		Add(tray.FateClockPrefab, "HourHand");
+		tray.FateLavaLampPrefab = Add(assets, "LavaLamp", typeof(HouseGameLavaLamp));
+		tray.FateGearsPrefab = Add(assets, "Gears", typeof(FateAnimator), typeof(HouseGameGears));
+		tray.AnimWindowPrefab = Add(assets, "Window", typeof(HouseGameWindow));
+		Add(tray.AnimWindowPrefab, "Cloud1");
+		Add(tray.AnimWindowPrefab, "Cloud2");
+		tray.AnimLaptopPrefab = Add(assets, "Laptop", typeof(HouseGameLaptop));
+		Add(tray.AnimLaptopPrefab, "Text", typeof(Text));
+		var stereo = Add<HouseGameStereo>(assets, "Stereo");
+		(stereo.TopSpeakerIcon, stereo.TopSpeaker, stereo.BottomSpeaker) = (Add<tk2dSprite>(stereo.gameObject, "TopSpeaker/Icon"), stereo.transform.Find("TopSpeaker"), Add(stereo.gameObject, "BottomSpeaker").transform);
+		tray.AnimStereoPrefab = stereo.gameObject;
+		var lights = Add<HouseGameLight>(assets, "Lights");
+		(lights.ballsA, lights.ballsB) = (new[] { Add<tk2dSprite>(lights.gameObject, "A1") }, new[] { Add<tk2dSprite>(lights.gameObject, "B1") });
+		tray.AnimLightPrefab = lights.gameObject;
 		tray.FateDogFoodPrefab = Add(assets, "DogFood", typeof(FateAnimator), typeof(HouseGameDogfood));
 		foreach (var f in new[] { "RequestBubbleContainer", "BackgroundContainer", "TrayButtonContainer", "Selector", "Anchor" })
 			typeof(HouseGameTray).GetField(f).SetValue(tray, Add(scene, f).transform);
@@ -192,8 +207,9 @@ public class GameTests : Sim
 	}
 
 	// A special prop still in the tray is only a picture: the tap does nothing; placed, it reacts on the toy.
+	// house-pro needs every interactive prop tapped once.
 	[Fact]
-	public void HouseOnlyAPlacedPropReactsOnTheToy()
+	public void HouseOnlyAPlacedPropReactsAndEveryOneTappedEarnsHousePro()
 	{
 		Open("HouseGame", "house");
 		var tray = House();
@@ -205,11 +221,27 @@ public class GameTests : Sim
 		Assert.DoesNotContain((ushort)MakerResponseBucket.eEating_medium, Buckets());
 		Assert.False(SaveManager.CheckInteractedHouseItem("floor-food"));
 
-		Place(tray, "floor-food", tray.FloorSlots[1].transform.position);
-		Tap(tray.FloorSlots[1].transform.GetChild(0).GetComponent<tk2dUIItem>());
-		Advance(1.5f);
+		void PlaceAndTap(string type, HouseGameSlot slot)
+		{
+			Place(tray, type, slot.transform.position);
+			Tap(slot.transform.GetChild(0).GetComponent<tk2dUIItem>());
+			Advance(1.5f);
+		}
+		PlaceAndTap("floor-food", tray.FloorSlots[1]);
 		Assert.Single(Buckets(), b => b == (ushort)MakerResponseBucket.eEating_medium);
 		Assert.True(SaveManager.CheckInteractedHouseItem("floor-food"));
+
+		PlaceAndTap("floor-laptop", tray.FloorSlots[2]);
+		PlaceAndTap("floor-stereo", tray.FloorSlots[3]);
+		Tap(tray.Tabs[2]);
+		Advance(1f);
+		PlaceAndTap("wall-bug", tray.WallSlots[0]);
+		PlaceAndTap("wall-clock", tray.WallSlots[1]);
+		PlaceAndTap("wall-gears", tray.WallSlots[2]);
+		Assert.False(SaveManager.CheckBadgeEarned("games", "house-pro"));
+		PlaceAndTap("wall-lights", tray.WallSlots[3]);
+		Assert.Subset(Buckets().ToHashSet(), new HashSet<ushort> { (ushort)MakerResponseBucket.eUncomfortable_medium, (ushort)MakerResponseBucket.eHyper_medium, (ushort)MakerResponseBucket.eConfused_robot });
+		Assert.True(SaveManager.CheckBadgeEarned("games", "house-pro"));
 	}
 
 	// The Simon scene's part: the tray named TrayContainer and the on-screen toy with its parts.
