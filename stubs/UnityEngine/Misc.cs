@@ -86,7 +86,7 @@ namespace UnityEngine
 
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-		static int BigEndian(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+		static int BigEndian(byte[] b, int i) => System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(i));
 
 		static int Paeth(int a, int b, int c)
 		{
