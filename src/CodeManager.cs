@@ -95,7 +95,7 @@ public class CodeManager
 		if(!string.IsNullOrEmpty(emotion) && !string.IsNullOrEmpty(dog))
 		{
 			// Check if custom coding response
-			if(dog.Contains("Gestures") || emotion.Contains("gesture"))
+			if(dog.Contains("gestures") || emotion.Contains("gesture"))
 			{
 				// Parse and set coding bucket slot
 				MakerCodingBucketSlot bucketSlot = ParseCodingBucketSlot(emotion);
