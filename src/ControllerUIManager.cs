@@ -875,16 +875,16 @@ public class ControllerUIManager : UIManager
 		switch (type)
 		{
 			case "Left Ear":
-				text = type + (isPressed ? "\nOFF" : "\nON");
+				text = type + (isPressed ? "\nON" : "\nOFF");
 				break;
 			case "Right Ear":
-				text = type + (isPressed ? "\nOFF" : "\nON");
+				text = type + (isPressed ? "\nON" : "\nOFF");
 				break;
 			case "Tail":
-				text = type + (isPressed ? "\nOFF" : "\nON");
+				text = type + (isPressed ? "\nON" : "\nOFF");
 				break;
 			case "Face":
-				text = type + (isPressed ? "\nOFF" : "\nON");
+				text = type + (isPressed ? "\nON" : "\nOFF");
 				break;
 		}
 
