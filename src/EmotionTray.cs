@@ -869,9 +869,9 @@ public class EmotionTray : MonoBehaviour {
 
 		if (SaveManager.CheckSectionComplete("programming")) {
 			if (TutorialManager.instance.GetCurrentTutorial() == "tut-programmingsecond-2") {
-				// The popup is looked up by the name set above; the hand target assumes an input
+				// The popup is the one made above, not one still closing; the hand target assumes an input
 				// named "Tap 1-4".
-				GameObject popupObj = GameObject.Find("Popup");
+				GameObject popupObj = currentPopup;
 				GameObject handObj = GameObject.Find("Nose");
 				GameObject helperObj = TutorialManager.instance.CreateHelper(TrayButtonContainer.GetChild(0));
 
@@ -899,7 +899,7 @@ public class EmotionTray : MonoBehaviour {
 				TutorialManager.instance.ShowTutorial(data);
 			}
 		} else {
-			GameObject popupObj = GameObject.Find("Popup");
+			GameObject popupObj = currentPopup;
 			GameObject handObj = GameObject.Find("Nose");
 			GameObject helperObj = TutorialManager.instance.CreateHelper(TrayButtonContainer.GetChild(0));
 
