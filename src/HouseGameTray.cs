@@ -1476,6 +1476,8 @@ public class HouseGameTray : MonoBehaviour
 		var item1 = Instantiate(item.gameObject) as GameObject;
 		item1.name = item.name;
 		item1.transform.SetParent(TrayButtonContainer);
+		// The copy is made from the item as it is now, which may already be on its slot's layer.
+		item1.SetLayerRecursive(TrayButtonContainer.gameObject.layer);
 		item1.transform.localPosition = slot.localPosition;
 		item1.transform.localScale = Vector3.zero;
 		var item1Sprite = item1.GetComponent<tk2dSprite>();

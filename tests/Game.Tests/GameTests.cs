@@ -187,7 +187,11 @@ public class GameTests : Sim
 		Place(tray, "paint-yellow", new Vector3(0, 900, 0));
 		Tap(tray.Tabs[1]);
 		Advance(1f);
+		// The room's slots are on their own layer: a placed item takes it, the copy left in the tray keeps the tray's.
+		foreach (var slot in tray.FloorSlots) slot.gameObject.layer = LayerMask.NameToLayer("Room");
 		Place(tray, "floor-plant", tray.FloorSlots[0].transform.position);
+		Assert.Equal(tray.FloorSlots[0].gameObject.layer, tray.FloorSlots[0].transform.GetChild(0).gameObject.layer);
+		Assert.Equal(tray.TrayButtonContainer.gameObject.layer, Button(tray, "floor-plant").gameObject.layer);
 		Place(tray, "floor-table", tray.FloorSlots[2].transform.position);
 		Assert.Equal("floor-table", Sprite(tray.FloorSlots[2].transform.GetChild(0)));
 
