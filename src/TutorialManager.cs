@@ -342,12 +342,13 @@ public class TutorialManager : MonoBehaviour
         // shown again, even when chained from CheckNext.
         if (SaveManager.CheckSectionComplete(this.json[tutData.id]["section"].Value)) { return; }
         // Re-showing the current id is ignored; otherwise HideTutorial below would mark the
-        // section complete and chain onward.
+        // section complete.
         if (tutData.id == this.currID) { return; }
 
-        // Hiding the previous tutorial first restores its disabled items and layers and may run
-        // its CheckNext, which can itself call ShowTutorial before currID is set here.
-        this.HideTutorial();
+        // Hiding the previous tutorial first restores its disabled items and layers; it does not
+        // run its CheckNext, so the tutorial shown here replaces it and no chained one is left
+        // open underneath.
+        this.HideTutorial(false);
 
         this.currID = tutData.id;
 
@@ -637,7 +638,7 @@ public class TutorialManager : MonoBehaviour
         this.autoDismiss = tutData.autoDismiss;
     }
 
-    public void HideTutorial()
+    public void HideTutorial(bool showNext = true)
     {
         // Without a current tutorial there is nothing to undo, and CheckNext is not run.
         if (this.currTutorial == null) { return; }
@@ -828,7 +829,7 @@ public class TutorialManager : MonoBehaviour
         this.currTutorial = null;
         // Runs last so the next tutorial can start in a clean state; it may call ShowTutorial
         // immediately.
-        this.CheckNext(prevID);
+        if (showNext) { this.CheckNext(prevID); }
     }
 
     /// <summary>

@@ -179,4 +179,22 @@ public class BadgeTutorialTests : Sim
 		Assert.Equal("", tutorials.GetCurrentTutorial());
 		Assert.True(tray.Tabs[0].enabled);
 	}
+
+	// A tutorial shown over one that has a next (a toy paired on this screen) replaces it; hidden, it leaves the screen usable.
+	[Fact]
+	public void TutorialShownOverOneWithANextReplacesItAndHidingItRestoresTheItems()
+	{
+		Boot("Badge");
+		var (tray, _) = BuildBadgeScreen();
+		Advance(0.5f);
+		var tutorials = TutorialManager.instance;
+		Assert.Equal("tut-badge-1", tutorials.GetCurrentTutorial());
+
+		tutorials.ShowTutorial(new TutorialData("tut-connection-3") { autoDismiss = true, useGeneralClicker = true });
+		Assert.Equal("tut-connection-3", tutorials.GetCurrentTutorial());
+		Advance(6f);
+		Assert.Equal("", tutorials.GetCurrentTutorial());
+		Assert.True(tray.Tabs[1].enabled);
+		Assert.DoesNotContain(tutorials.transform.Find("TutorialCamera/Anchor (MiddleCenter)").Cast<Transform>(), t => t.name == "Tutorial-Container");
+	}
 }
