@@ -249,30 +249,33 @@ public class CuriousSound : MonoBehaviour
     {
         string folder = set.ToString().Replace("__", "/");
 
-        // Make Sure The Folder Is Not Already Loaded
+        // The set entry may already exist, holding clips loaded one by one (LoadMusicClips); the
+        // set's other clips are then added to it.
         if (!StoredMusicSets.ContainsKey(folder))
         {
             // The set entry is added before scanning, so a set with no manifest lines still counts
-            // as loaded, just empty. Dictionary.Add throws if the manifest lists the same clip
-            // name twice in this set.
+            // as loaded, just empty.
             StoredMusicSets.Add(folder, new Dictionary<string, AudioClip>());
+        }
 
-            // Parse manifest for all sound files
-            TextAsset manifest = Resources.Load<TextAsset>(AudioFolder + "/" + MusicFolder.ToLower() + "-manifest");
+        // Parse manifest for all sound files
+        TextAsset manifest = Resources.Load<TextAsset>(AudioFolder + "/" + MusicFolder.ToLower() + "-manifest");
 
-            // Loop through each file
-            foreach (string path in manifest.text.Trim().Split("\n"[0]))
+        // Loop through each file
+        foreach (string path in manifest.text.Trim().Split("\n"[0]))
+        {
+            // Get the directory from the path name
+            string setName = path.Substring(0, path.LastIndexOf("/"));
+
+            // Check for match
+            if (setName == folder)
             {
-                // Get the directory from the path name
-                string setName = path.Substring(0, path.LastIndexOf("/"));
+                // Get the clip name from the path name
+                string clipName = path.Substring(path.LastIndexOf("/") + 1);
 
-                // Check for match
-                if (setName == folder)
+                // Load the file and store it, unless it is already stored
+                if (!StoredMusicSets[folder].ContainsKey(clipName))
                 {
-                    // Get the clip name from the path name
-                    string clipName = path.Substring(path.LastIndexOf("/") + 1);
-
-                    // Load the file and store it
                     StoredMusicSets[folder].Add(clipName, Resources.Load<AudioClip>("Sounds/" + MusicFolder + "/" + path));
                 }
             }
@@ -287,27 +290,31 @@ public class CuriousSound : MonoBehaviour
     {
         string folder = set.ToString().Replace("__", "/");
 
-        // Make Sure The Folder Is Not Already Loaded
+        // The set entry may already exist, holding clips loaded one by one (LoadSFXClips); the
+        // set's other clips are then added to it.
         if (!StoredSFXSets.ContainsKey(folder))
         {
             StoredSFXSets.Add(folder, new Dictionary<string, AudioClip>());
+        }
 
-            // Parse manifest for all sound files
-            TextAsset manifest = Resources.Load<TextAsset>(AudioFolder + "/" + SFXFolder.ToLower() + "-manifest");
+        // Parse manifest for all sound files
+        TextAsset manifest = Resources.Load<TextAsset>(AudioFolder + "/" + SFXFolder.ToLower() + "-manifest");
 
-            // Loop through each file
-            foreach (string path in manifest.text.Trim().Split("\n"[0]))
+        // Loop through each file
+        foreach (string path in manifest.text.Trim().Split("\n"[0]))
+        {
+            // Get the directory from the path name
+            string setName = path.Substring(0, path.LastIndexOf("/"));
+
+            // Check for match
+            if (setName == folder)
             {
-                // Get the directory from the path name
-                string setName = path.Substring(0, path.LastIndexOf("/"));
+                // Get the clip name from the path name
+                string clipName = path.Substring(path.LastIndexOf("/") + 1);
 
-                // Check for match
-                if (setName == folder)
+                // Load the file and store it, unless it is already stored
+                if (!StoredSFXSets[folder].ContainsKey(clipName))
                 {
-                    // Get the clip name from the path name
-                    string clipName = path.Substring(path.LastIndexOf("/") + 1);
-
-                    // Load the file and store it
                     StoredSFXSets[folder].Add(clipName, Resources.Load<AudioClip>("Sounds/" + SFXFolder + "/" + path));
                 }
             }
@@ -322,27 +329,31 @@ public class CuriousSound : MonoBehaviour
     {
         string folder = set.ToString().Replace("__", "/");
 
-        // Make Sure The Folder Is Not Already Loaded
+        // The set entry may already exist, holding clips loaded one by one (LoadVOClips); the
+        // set's other clips are then added to it.
         if (!StoredVOSets.ContainsKey(folder))
         {
             StoredVOSets.Add(folder, new Dictionary<string, AudioClip>());
+        }
 
-            // Parse manifest for all sound files
-            TextAsset manifest = Resources.Load<TextAsset>(AudioFolder + "/" + VOFolder.ToLower() + "-manifest");
+        // Parse manifest for all sound files
+        TextAsset manifest = Resources.Load<TextAsset>(AudioFolder + "/" + VOFolder.ToLower() + "-manifest");
 
-            // Loop through each file
-            foreach (string path in manifest.text.Trim().Split("\n"[0]))
+        // Loop through each file
+        foreach (string path in manifest.text.Trim().Split("\n"[0]))
+        {
+            // Get the directory from the path name
+            string setName = path.Substring(0, path.LastIndexOf("/"));
+
+            // Check for match
+            if (setName == folder)
             {
-                // Get the directory from the path name
-                string setName = path.Substring(0, path.LastIndexOf("/"));
+                // Get the clip name from the path name
+                string clipName = path.Substring(path.LastIndexOf("/") + 1);
 
-                // Check for match
-                if (setName == folder)
+                // Load the file and store it, unless it is already stored
+                if (!StoredVOSets[folder].ContainsKey(clipName))
                 {
-                    // Get the clip name from the path name
-                    string clipName = path.Substring(path.LastIndexOf("/") + 1);
-
-                    // Load the file and store it
                     StoredVOSets[folder].Add(clipName, Resources.Load<AudioClip>("Sounds/" + VOFolder + "/" + path));
                 }
             }

@@ -9,6 +9,10 @@ public class SoundTests : Sim
 	public void LoadedSetsPlaySoundsLoopsCrossFadesAndVOChains()
 	{
 		var sound = CuriousSound.instance;
+		// A clip loaded on its own before its set: the set's load still loads the others.
+		sound.LoadSFXClips("ui-click-1", CuriousSoundSFX.All);
+		sound.LoadMusicClips("hub", CuriousSoundMusic.All);
+		sound.LoadVOClips("tut-connection-1", CuriousSoundVO.Tutorials);
 		sound.LoadSFXSet(CuriousSoundSFX.All);
 		sound.LoadMusicSet(CuriousSoundMusic.All);
 		sound.LoadVOSet(CuriousSoundVO.Tutorials);
