@@ -1220,6 +1220,10 @@ public class CuriousSound : MonoBehaviour
     /// </summary>
     public void StopMusic()
     {
+        // A fade still running would play the music again, and the track kept as current would
+        // make a cross-fade back to it a no-op; so both end here, as a cross-fade to silence does.
+        StopAllCoroutines();
+        CurrentMusic = new CuriousSoundMusicData(string.Empty, CurrentMusic.set);
         MusicSource.Stop();
     }
 

@@ -48,6 +48,18 @@ public class SoundTests : Sim
 		Advance(0.5f);
 		Assert.Equal(0.5f, sources[0].volume);
 
+		// Stopped, the track cross-fades in again; stopped during a cross-fade, the music stays off.
+		sound.StopMusic();
+		Assert.False(sources[0].isPlaying);
+		sound.PlayMusicCrossFade("game", 0.5f, 2f, 2f);
+		Advance(0.5f);
+		Assert.True(sound.IsMusicPlaying("game"));
+		sound.PlayMusicCrossFade("hub");
+		Advance(0.2f);
+		sound.StopMusic();
+		Advance(2f);
+		Assert.False(sources[0].isPlaying);
+
 		// A chain of two 1 s lines, each after a 0.5 s delay, ends once with the last line's id.
 		var done = new List<string>();
 		sound.OnVOChainComplete += done.Add;
