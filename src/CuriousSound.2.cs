@@ -1914,15 +1914,16 @@ public class CuriousSound : MonoBehaviour
         // Replace "__" with "/" to get the folder name
         string setName = set.ToString().Replace("__", "/");
 
-        // Make sure the set is loaded
-        if (!StoredSFXSets.ContainsKey(setName))
+        // Make sure the set is loaded. A loop that still plays after its set or file was unloaded
+        // is stopped all the same.
+        if (!LoopingSources.ContainsKey(setName + filename) && !StoredSFXSets.ContainsKey(setName))
         {
             Log("SFX Set Not Loaded: " + setName);
             return;
         }
 
         // Make sure the file is loaded
-        if (!StoredSFXSets[setName].ContainsKey(filename))
+        if (!LoopingSources.ContainsKey(setName + filename) && !StoredSFXSets[setName].ContainsKey(filename))
         {
             Log("SFX File Not Loaded: " + filename);
             return;
