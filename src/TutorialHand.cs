@@ -140,7 +140,9 @@ public class TutorialHand : MonoBehaviour
     {
         StopAllCoroutines();
         // Tweens may still be running when the object is destroyed outside Hide; killing them
-        // keeps callbacks off a destroyed transform.
+        // keeps callbacks off a destroyed transform. The stationary scale-in and endless pulse are
+        // not kept in fields, so the transform's tweens are killed as well.
+        DG.Tweening.DOTween.Kill(transform);
         scaleUpHand.Kill();
         moveHand.Kill();
         scaleDownHand.Kill();
