@@ -64,6 +64,40 @@ public class ToyProtocolTests : Sim
 		Assert.Empty(Sent(AppToToyOpCodes.FileTransferRequest));
 	}
 
+	// The slots panel asks for the PIM slots as the toy pairs again: that reply comes first, and setup waits for the
+	// buckets' reply to verify the buckets stored at the first connection.
+	[Fact]
+	public void ReconnectSetupWaitsForTheBucketSlotsReply()
+	{
+		var api = Start(firstTime: true);
+		api.OnToyPaired += () => api.slotsManager.RequestActiveSlotsByType(MakerSlotType.PIM);
+		Toy.Received.Clear();
+		events.Clear();
+		api.ConnectToToy(SimulatedToy.Id);
+		Advance(3f);
+		Assert.Equal(new[] { "paired", "setup" }, events);
+		Assert.Equal(10, Sent(AppToToyOpCodes.RequestSlotChecksumByType).Count);
+		Assert.Empty(Sent(AppToToyOpCodes.FileTransferRequest));
+	}
+
+	// A bucket that differs on the toy is uploaded again; two lost acknowledgements make the upload outlast the setup
+	// step, whose retry finds the bucket still differing and uploads it once more.
+	[Fact]
+	public void ReconnectSetupReplacesADifferingBucketOnce()
+	{
+		var api = Start(firstTime: true);
+		var buckets = Enumerable.Range(0, 10).Select(i => Toy.Slots[(MakerSlotType.BKT, i)]).ToList();
+		Toy.Slots[(MakerSlotType.BKT, 0)] = new byte[] { 1, 2, 3, 4 };
+		events.Clear();
+		Toy.DropNextAcknowledgement = true;
+		api.ConnectToToy(SimulatedToy.Id);
+		for (int i = 0; i < 60 && Toy.DropNextAcknowledgement; i++) Frames(1);
+		Toy.DropNextAcknowledgement = true;
+		Advance(3f);
+		Assert.Equal(new[] { "paired", "setup" }, events);
+		Assert.Equal(buckets, Enumerable.Range(0, 10).Select(i => Toy.Slots[(MakerSlotType.BKT, i)]));
+	}
+
 	[Fact]
 	public void WrongPasswordFailsAndIsForgotten()
 	{
