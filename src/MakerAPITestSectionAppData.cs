@@ -65,6 +65,12 @@ public class MakerAPITestSectionAppData : MakerAPITestSection
         saveButton.onClick.RemoveAllListeners();
         loadButton.onClick.RemoveAllListeners();
         
+        api.slotsManager.OnFileTransferStart -= HandleSaveStart;
+        api.slotsManager.OnFileTransferProgress -= HandleSaveProgress;
+        api.slotsManager.OnFileTransferComplete -= HandleSaveComplete;
+        api.slotsManager.OnFileTransferCancelled -= HandleSaveCancelled;
+        api.slotsManager.OnFileTransferError -= HandleSaveError;
+        
         api.logLevel = prevLogLevel;
     }
     

@@ -314,6 +314,8 @@ public class ApiPanelTests : Sim
 
 		var personality = Store<MakerAPITestSectionStorePersonality>("1-Robot-Ouch", "2-Small-Custom");
 		Ui.Tap(personality, "1-Robot-Ouch");
+		Advance(0.1f);
+		Assert.Equal("Save Complete", appData.transform.Find("SaveProgress").GetComponentInChildren<Text>(true).text); // the hidden panel follows no transfer
 		Advance(2f);
 		Ui.Tap(personality, "2-Small-Custom");
 		Advance(2f);
