@@ -25,6 +25,7 @@ public class MakerAPITestSectionAccelerometer : MakerAPITestSection
 
         onButton.onClick.RemoveAllListeners();
         offButton.onClick.RemoveAllListeners();
+        api.toyInput.OnAccelerometerUpdate -= HandleAccelerometerUpdate;
         // Reporting is turned off on hide whatever the Off button state, so leaving the panel
         // always ends it.
         api.toyInput.SetAccelerometerReporting(false);

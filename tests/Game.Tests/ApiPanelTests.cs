@@ -102,6 +102,7 @@ public class ApiPanelTests : Sim
 		Assert.Equal("x: 10\n\ny: -20\n\nz: 64", accel.readout.text);
 		accel.offButton.onClick.Invoke();
 		Assert.Equal(new byte[][] { new byte[] { 0x14, 1 }, new byte[] { 0x14, 0 } }, Ui.Sent(AppToToyOpCodes.EnableAccelerometerReporting));
+		accel.gameObject.SetActive(false);
 
 		var inputs = Ui.Panel<MakerAPITestSectionInputs>(p =>
 		{
@@ -123,6 +124,12 @@ public class ApiPanelTests : Sim
 		Frames(2);
 		Assert.False(nose.interactable);
 		Assert.Equal("Interaction: NOSE_PRESS_1_4", Ui.Label(inputs.interactionEventPanel));
+
+		// The inputs panel turns reporting on again: the hidden accelerometer panel keeps its readout.
+		inputs.accelOnButton.onClick.Invoke();
+		Toy.SetAccelerometer(1, 2, 3);
+		Frames(2);
+		Assert.Equal("x: 10\n\ny: -20\n\nz: 64", accel.readout.text);
 	}
 
 	[Fact]
