@@ -71,6 +71,7 @@ public class MakerAPITestSectionLED : MakerAPITestSection {
             // The pattern button named "Off" starts as current and is shown disabled.
             if (button.name == "Off") {
                 currentPatternButton = button;
+                currentPattern = MakerCodingLEDPattern.Off;
             }
         }
 
@@ -78,7 +79,7 @@ public class MakerAPITestSectionLED : MakerAPITestSection {
 
         AdjustColor(Color.black);
 
-        // The initial send uses currentPattern, which keeps its value from any earlier enable.
+        // The initial send uses currentPattern, set back to Off with its button above.
         api.StartLEDPattern(colorBar.color, currentPattern, 1f);
     }
 
