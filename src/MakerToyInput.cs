@@ -157,13 +157,13 @@ public class MakerToyInput {
 		headPressTime = 0.0f;
 		headIsPressed = false;
 		headAllowHeld = true;
-		timeSinceHead = 0.0f;
+		timeSinceHead = petThreshold;
 		
 		// reset back interactions
 		backPressTime = 0.0f;
 		backIsPressed = false;
 		backAllowHeld = true;
-		timeSinceBack = 0.0f;
+		timeSinceBack = petThreshold;
 		
 		// prevents pres reactions after the autonomous minute is complete when the baby is in a non-input state
 		timeSincePet = 1.0f;
