@@ -89,7 +89,7 @@ public class MergeManager : MonoBehaviour {
 			checksumIndex = slotIndex;
 			MakerAPI.instance.slotsManager.RequestSlotChecksumByType(MakerSlotType.PIM, slotIndex);
 
-			// Ends on any reply or on timeout; a reply that does not match leaves
+			// Ends on this slot's reply or on timeout; a reply that does not match leaves
 			// isChecksumSuccess false, so the file is flagged.
 			while(isChecksum && !isChecksumSuccess) {
 				checksumTimer += Time.deltaTime;
@@ -147,7 +147,10 @@ public class MergeManager : MonoBehaviour {
 			isChecksumSuccess = true;
 		}
 
-		isChecksum = false;
+		// A late reply for an earlier slot leaves the current wait running.
+		if(slotIndex == checksumIndex) {
+			isChecksum = false;
+		}
 	}
 
 	private void MergeProfile() {
