@@ -76,6 +76,7 @@ public class MakerAPITestSectionSlots : MakerAPITestSection {
 		// Each tab is named after its enum value, so Parse recovers the slot type from the name.
 		currentSlotType = (MakerSlotType)System.Enum.Parse(typeof(MakerSlotType), tab.name);
 		api.slotsManager.RequestActiveSlotsByType(currentSlotType);
+		api.slotsManager.OnActiveSlotsByType -= HandleActiveSlotsByType;
 		api.slotsManager.OnActiveSlotsByType += HandleActiveSlotsByType;
 
 		AdjustUI();
@@ -83,7 +84,10 @@ public class MakerAPITestSectionSlots : MakerAPITestSection {
 
 	void HandleActiveSlotsByType(MakerSlotType slotType, bool[] slots)
 	{
-		// This is a one-shot handler that unsubscribes on the first reply.
+		// This is a one-shot handler that unsubscribes on the reply for the current tab's type.
+		if (slotType != currentSlotType) {
+			return;
+		}
 		api.slotsManager.OnActiveSlotsByType -= HandleActiveSlotsByType;
 		loading = false;
 		currentSlots = slots;
