@@ -165,6 +165,7 @@ public class MakerToySlotsManager
     setupBKTSlots.Add(MakerCodingBucketSlot.GestureS);
     setupBKTSlots.Add(MakerCodingBucketSlot.GestureW);
 
+    OnActiveSlotsByType -= HandleActiveBKTSlots;
     OnActiveSlotsByType += HandleActiveBKTSlots;
     RequestActiveSlotsByType(MakerSlotType.BKT);
   }

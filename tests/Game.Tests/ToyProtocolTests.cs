@@ -98,6 +98,24 @@ public class ToyProtocolTests : Sim
 		Assert.Equal(buckets, Enumerable.Range(0, 10).Select(i => Toy.Slots[(MakerSlotType.BKT, i)]));
 	}
 
+	// The link drops as the toy pairs, before setup's request reaches it; on the next connection setup runs once.
+	[Fact]
+	public void SetupRunsOnceAfterTheLinkDropsAsTheToyPairs()
+	{
+		var api = Start(firstTime: true);
+		var buckets = Enumerable.Range(0, 10).Select(i => Toy.Slots[(MakerSlotType.BKT, i)]).ToList();
+		Action drop = () => api.DisconnectFromCurrentToy();
+		api.OnToyPaired += drop;
+		api.ConnectToToy(SimulatedToy.Id);
+		Advance(1f);
+		api.OnToyPaired -= drop;
+		events.Clear();
+		api.ConnectToToy(SimulatedToy.Id);
+		Advance(3f);
+		Assert.Equal(new[] { "paired", "setup" }, events);
+		Assert.Equal(buckets, Enumerable.Range(0, 10).Select(i => Toy.Slots[(MakerSlotType.BKT, i)]));
+	}
+
 	[Fact]
 	public void WrongPasswordFailsAndIsForgotten()
 	{
