@@ -285,10 +285,10 @@ public class ControllerUIManager : UIManager
 		ToyManager.instance.DisableInteraction();
 
 		//magic fix for getting the real pixel color
-		Texture2D texier = colorWheel.GetComponent<tk2dSpriteFromTexture>().texture as Texture2D;
+		Texture2D wheelTexture = colorWheel.GetComponent<tk2dSpriteFromTexture>().texture as Texture2D;
 		// Centre pixel of the wheel texture. A Blink badge only counts when the picked colour
 		// differs from this, so the selector must have moved off the centre.
-		defaultColor = texier.GetPixel(312, 312);
+		defaultColor = wheelTexture.GetPixel(312, 312);
 
 		// Needed so both sliders, the colour wheel and the gesture pad can be dragged at the same
 		// time.
