@@ -694,8 +694,8 @@ public class ControllerUIManager : UIManager
 	{
 		// Assumes the MakerToyInputCode values run from 0 to Count-1 without gaps, because the
 		// loop casts the index straight to the enum.
-		int inputIndex = System.Enum.GetValues(typeof(MakerToyInputCode)).Length;
-		for (int curr = 0; curr < inputIndex; curr++)
+		int inputCount = System.Enum.GetValues(typeof(MakerToyInputCode)).Length;
+		for (int curr = 0; curr < inputCount; curr++)
 		{
 			MakerToyInputCode code = (MakerToyInputCode)curr;
 			if (MakerAPI.instance.toyInput.InputIsPressed(code))
