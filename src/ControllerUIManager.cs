@@ -470,9 +470,9 @@ public class ControllerUIManager : UIManager
 			case "Blink":
 				// sin(t·10) swaps sign every π/10 ≈ 0.31 s, so the preview blinks fully on and
 				// fully off.
-				float sin2 = Mathf.Sin(Time.time * 10f);
+				float sin = Mathf.Sin(Time.time * 10f);
 
-				if (sin2 > 0f)
+				if (sin > 0f)
 				{
 					colorPicked.color = CuriousUtilities.SetAlpha(colorPicked.color, 1f);
 				}
@@ -484,8 +484,8 @@ public class ControllerUIManager : UIManager
 			case "Pulse":
 				// Remaps sin from -1..1 to 0..1, giving a smooth pulse with a period of about 1.26
 				// s.
-				float sin = (Mathf.Sin(Time.time * 5f) + 1f) * 0.5f;
-				colorPicked.color = CuriousUtilities.SetAlpha(colorPicked.color, sin);
+				float pulse = (Mathf.Sin(Time.time * 5f) + 1f) * 0.5f;
+				colorPicked.color = CuriousUtilities.SetAlpha(colorPicked.color, pulse);
 				break;
 		}
 
