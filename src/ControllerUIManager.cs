@@ -464,8 +464,7 @@ public class ControllerUIManager : UIManager
 		switch (lightPatterns[currLightPattern])
 		{
 			case "On":
-				float on = 1f;
-				colorPicked.color = CuriousUtilities.SetAlpha(colorPicked.color, on);
+				colorPicked.color = CuriousUtilities.SetAlpha(colorPicked.color, 1f);
 				break;
 			case "Blink":
 				// sin(t·10) swaps sign every π/10 ≈ 0.31 s, so the preview blinks fully on and
@@ -543,18 +542,15 @@ public class ControllerUIManager : UIManager
 				ResetControls();
 
 				//current string
-				string medium = "medium";
 				string name = clickedItem.transform.Find("Icon").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name;
 
 				// The enum member name is built from the icon's sprite name plus "_medium". Every
 				// emotion icon sprite therefore needs a matching MakerResponseBucket member, or
 				// Enum.Parse throws.
-				MakerResponseBucket bucket = (MakerResponseBucket)System.Enum.Parse(typeof(MakerResponseBucket), name + "_" + medium);
+				MakerResponseBucket bucket = (MakerResponseBucket)System.Enum.Parse(typeof(MakerResponseBucket), name + "_medium");
 				MakerAPI.instance.PlayResponseBucket(bucket);
 
-				string title = "Controller - Emotion Input";
-				Dictionary<string, string> dict1 = new Dictionary<string, string> { { "Type", name } };
-				AnalyticsManager.TagEvent(title, dict1);
+				AnalyticsManager.TagEvent("Controller - Emotion Input", new Dictionary<string, string> { { "Type", name } });
 
 				if (TutorialManager.instance.GetCurrentTutorial() == "tut-controller-3")
 				{
@@ -979,9 +975,7 @@ public class ControllerUIManager : UIManager
 			return;
 		}
 
-		string title = "Controller - Gesture Input";
-		Dictionary<string, string> dict1 = new Dictionary<string, string> { { "Type", type } };
-		AnalyticsManager.TagEvent(title, dict1);
+		AnalyticsManager.TagEvent("Controller - Gesture Input", new Dictionary<string, string> { { "Type", type } });
 
 		CuriousSound.instance.PlaySound("ui-click-2", 1f, 1f);
 
@@ -1042,9 +1036,7 @@ public class ControllerUIManager : UIManager
 				break;
 		}
 
-		string title = "Controller - Light Input";
-		Dictionary<string, string> dict1 = new Dictionary<string, string> { { "Type", lightPatterns[currLightPattern] } };
-		AnalyticsManager.TagEvent(title, dict1);
+		AnalyticsManager.TagEvent("Controller - Light Input", new Dictionary<string, string> { { "Type", lightPatterns[currLightPattern] } });
 
 		UpdateDogColor();
 	}
@@ -1066,9 +1058,7 @@ public class ControllerUIManager : UIManager
 			CuriousSound.instance.PlaySoundLooping("accel-right", 1f, 0f, 1f);
 		}
 
-		string title = "Controller - Joystick Input";
-		Dictionary<string, string> dict1 = new Dictionary<string, string> { { "Type", clickedItem.name } };
-		AnalyticsManager.TagEvent(title, dict1);
+		AnalyticsManager.TagEvent("Controller - Joystick Input", new Dictionary<string, string> { { "Type", clickedItem.name } });
 
 		ResetPlayingGesture();
 		// Stores where the finger touched relative to the slider. DragItems does not read it.
