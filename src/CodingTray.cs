@@ -162,10 +162,10 @@ public class CodingTray : MonoBehaviour
         foreach(BadgeLock item in LockedItems)
         {
             // Check if the item has been earned
-            bool hasEarned = !SaveManager.CheckBadgeEarned(item.lockCategory, item.lockID);
+            bool isLocked = !SaveManager.CheckBadgeEarned(item.lockCategory, item.lockID);
 
             // Update based on what the entry is
-            if (hasEarned)
+            if (isLocked)
             {
                 // Set the sprite to full alpha
                 item.lockSprite.color = CuriousUtilities.SetAlpha(item.lockSprite.color, 1f);
