@@ -1366,7 +1366,7 @@ public class CodingTray : MonoBehaviour
         CleanOldButtons();
 
         // What our starting positions/offsets should be
-        float startY = 150f;
+        float startX = 150f;
         float heightY = 120f;
         float distanceX = 250f;
 
@@ -1425,7 +1425,7 @@ public class CodingTray : MonoBehaviour
             CuriousUtilities.SetLocalPosX(TrayScroller.transform, lightSwitchX);
             // Content length is 75 plus 250 per block. For example, 4 blocks give 1075, and hexes
             // sit at x 150, 400, 650, 900.
-            TrayScroller.ContentLength = (startY * 0.5f) + (distanceX * lines.Length);
+            TrayScroller.ContentLength = (startX * 0.5f) + (distanceX * lines.Length);
             TrayScroller.VisibleAreaLength = scrollWidth;
 
             // Play a sound
@@ -1435,7 +1435,7 @@ public class CodingTray : MonoBehaviour
             foreach (string line in lines)
             {
                 // Spawn
-                CreateTrayHex(new Vector3(startY + (distanceX * count), heightY, -0.1f), codeType, dogType, line);
+                CreateTrayHex(new Vector3(startX + (distanceX * count), heightY, -0.1f), codeType, dogType, line);
                 count++;
                 // One hex is made per frame, so the tray fills in order. A new tab click stops
                 // this and starts over.
