@@ -1017,9 +1017,9 @@ public class EmotionTray : MonoBehaviour {
 
 		// Tab object names take the form "Tab-<Folder>". The part after the dash picks the icon
 		// folder and becomes each button's DogType, so a tab name with no dash would throw here.
-		string selectedTab2 = selectedTab.Split('-')[1];
+		string dogType = selectedTab.Split('-')[1];
 
-		TextAsset manifest = Resources.Load<TextAsset>("Icons/Emotions/" + selectedTab2 + "/manifest");
+		TextAsset manifest = Resources.Load<TextAsset>("Icons/Emotions/" + dogType + "/manifest");
 		if (manifest != null) {
 			string[] lines = manifest.text.Trim().Split('\n');
 
@@ -1044,7 +1044,7 @@ public class EmotionTray : MonoBehaviour {
 				newObj.transform.DOLocalMoveX(200, 0.25f).From(true).SetDelay(0.25f).SetEase(Ease.OutCubic);
 
 				EmotionInfo info = newObj.GetComponent<EmotionInfo>();
-				info.DogType = selectedTab2;
+				info.DogType = dogType;
 				info.EmotionType = line;
 
 				bool gesture = info.EmotionType.Contains("gesture");
