@@ -1216,12 +1216,12 @@ public class EmotionTray : MonoBehaviour {
 
 				string slotName = snapSlot.parent.name;
 
-				EmotionInfo tmp = grabbedItem.GetComponent<EmotionInfo>();
+				EmotionInfo info = grabbedItem.GetComponent<EmotionInfo>();
 
 				// The slot's input name is the slot row's name, which OpenPopup set from the row's
 				// "text" value. The profile is keyed by location, then that name.
-				EmotionProfileJSON[currentLocation][slotName]["dog"] = tmp.DogType;
-				EmotionProfileJSON[currentLocation][slotName]["emotion"] = tmp.EmotionType;
+				EmotionProfileJSON[currentLocation][slotName]["dog"] = info.DogType;
+				EmotionProfileJSON[currentLocation][slotName]["emotion"] = info.EmotionType;
 
 				// UpdateProfile saves to disk and to the toy, then re-evaluates badges on every
 				// drop.
@@ -1389,10 +1389,10 @@ public class EmotionTray : MonoBehaviour {
 
 					string slotName = snapSlot.parent.name;
 
-					EmotionInfo tmp = grabbedItem.GetComponent<EmotionInfo>();
+					EmotionInfo info = grabbedItem.GetComponent<EmotionInfo>();
 
-					EmotionProfileJSON[currentLocation][slotName]["dog"] = tmp.DogType;
-					EmotionProfileJSON[currentLocation][slotName]["emotion"] = tmp.EmotionType;
+					EmotionProfileJSON[currentLocation][slotName]["dog"] = info.DogType;
+					EmotionProfileJSON[currentLocation][slotName]["emotion"] = info.EmotionType;
 
 					UpdateProfile();
 
