@@ -483,7 +483,7 @@ public class EmotionTray : MonoBehaviour {
 		}
 
 		int count = 0;
-		bool check = true;
+		bool allAdvanced = true;
 
 		bool animate = false;
 		int locationOffset = 0;
@@ -514,10 +514,10 @@ public class EmotionTray : MonoBehaviour {
 				}
 			}
 
-			// check ends true only if every active location has at least one gesture input, which
+			// allAdvanced ends true only if every active location has at least one gesture input, which
 			// earns expert-programmer. An empty Locations list would also leave it true.
 			if (!advanced) {
-				check = false;
+				allAdvanced = false;
 			}
 
 			if (save || firstLoad) {
@@ -594,22 +594,22 @@ public class EmotionTray : MonoBehaviour {
 		}
 
 		if (EmotionProfileJSON["Head"]["Pet"]["emotion"].Value.ToLower().Contains("gesture") && EmotionProfileJSON["Back"]["Pet"]["emotion"].Value.ToLower().Contains("gesture")) {
-			JSONNode a = CodeManager.GetCode(EmotionProfileJSON["Head"]["Pet"]["emotion"].Value);
-			JSONNode b = CodeManager.GetCode(EmotionProfileJSON["Back"]["Pet"]["emotion"].Value);
+			JSONNode headCode = CodeManager.GetCode(EmotionProfileJSON["Head"]["Pet"]["emotion"].Value);
+			JSONNode backCode = CodeManager.GetCode(EmotionProfileJSON["Back"]["Pet"]["emotion"].Value);
 
-			bool check2 = false;
+			bool oppositeSpins = false;
 
 			// Either order of the two 360 rotations counts; the quotes keep "Clockwise360" from
 			// matching inside "CounterClockwise360".
-			if (a.ToString().Contains("CounterClockwise360") && b.ToString().Contains("\"Clockwise360\"")) {
-				check2 = true;
+			if (headCode.ToString().Contains("CounterClockwise360") && backCode.ToString().Contains("\"Clockwise360\"")) {
+				oppositeSpins = true;
 			}
 
-			if (a.ToString().Contains("\"Clockwise360\"") && b.ToString().Contains("CounterClockwise360")) {
-				check2 = true;
+			if (headCode.ToString().Contains("\"Clockwise360\"") && backCode.ToString().Contains("CounterClockwise360")) {
+				oppositeSpins = true;
 			}
 
-			if (check2) {
+			if (oppositeSpins) {
 				BadgeManager.instance.EarnBadge(new BadgeData("programming", "programming-challenge-2"));
 			}
 		}
@@ -626,7 +626,7 @@ public class EmotionTray : MonoBehaviour {
 			BadgeManager.instance.EarnBadge(new BadgeData("programming", "novice-programmer"));
 		}
 
-		if (check) {
+		if (allAdvanced) {
 			BadgeManager.instance.EarnBadge(new BadgeData("programming", "expert-programmer"));
 		}
 
