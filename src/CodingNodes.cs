@@ -1424,15 +1424,15 @@ public class CodingNodes : MonoBehaviour
 			// shared by all of them and would read as sequence.steps.Count by the time the
 			// sequence runs. On the first step this stops column -1, so only steps after the first
 			// switch a column off.
-			int i2 = i;
+			int column = i;
 			colSeq.AppendCallback(() =>
 			{
-				StopColumn(i2 - 1);
+				StopColumn(column - 1);
 			});
 
 			colSeq.AppendCallback(() =>
 			{
-				PlayColumn(i2);
+				PlayColumn(column);
 			});
 
 			// Preview steps are indexed like board columns. The pause after each PlayColumn is
