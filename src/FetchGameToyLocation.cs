@@ -400,8 +400,8 @@ public class FetchGameToyLocation : MonoBehaviour
             returnObj.layer = LayerMask.NameToLayer("Physics");
             returnObj.transform.localScale = Vector3.one * 0.4f;
 
-            CircleCollider2D collider = returnObj.AddComponent<CircleCollider2D>() as CircleCollider2D;
-            Rigidbody2D rigid = returnObj.AddComponent<Rigidbody2D>() as Rigidbody2D;
+            CircleCollider2D collider = returnObj.AddComponent<CircleCollider2D>();
+            Rigidbody2D rigid = returnObj.AddComponent<Rigidbody2D>();
             // The high gravity scale makes the returned item fall almost at once, in step with the
             // moving floor.
             rigid.gravityScale = 300;
