@@ -115,7 +115,7 @@ public class FetchGameTray : MonoBehaviour
 			float distance = Mathf.Abs(item.position.x);
 			float scale = minScale;
 			// Beyond the falloff distance, items keep the minimum scale and the full drop.
-			float posY = -85f;
+			float posY = maxDrop;
 			if (distance <= falloffDistance)
 			{
 				scale = minScale + scaleRange * (1f - distance / falloffDistance);
