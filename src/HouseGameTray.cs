@@ -774,36 +774,36 @@ public class HouseGameTray : MonoBehaviour
 	{
 		// The pool is used as a ring: 50 objects, each fading over 1 second. Dragging faster than
 		// one particle per frame for more than 50 frames reuses particles that are still fading.
-		GameObject item1 = dragParticlePool[currentDragParticle];
+		GameObject particle = dragParticlePool[currentDragParticle];
 		currentDragParticle++;
 		if (currentDragParticle >= dragParticlePool.Length)
 			currentDragParticle = 0;
 
 		
-		item1.SetActive(true);
-		item1.name = "Particle";
-		item1.SetLayerRecursive(item.gameObject.layer);
+		particle.SetActive(true);
+		particle.name = "Particle";
+		particle.SetLayerRecursive(item.gameObject.layer);
 		
 		// The old fade is killed before reuse. Otherwise its OnComplete would deactivate the
 		// particle in the middle of its new fade.
-		DOTween.Kill(item1.transform, false);
-		DOTween.Kill(item1.GetInstanceID(), false);
+		DOTween.Kill(particle.transform, false);
+		DOTween.Kill(particle.GetInstanceID(), false);
 		
 		var pos = new Vector3(Random.Range(-75, 75), Random.Range(-75, 75), 0f);
 		var itemPos = item.position;
 		itemPos.z += 0.1f;
-		item1.transform.position = itemPos + pos;
-		item1.transform.localScale = Vector3.one * Random.Range(0.3f, 1f);
+		particle.transform.position = itemPos + pos;
+		particle.transform.localScale = Vector3.one * Random.Range(0.3f, 1f);
 		
-		var sprite = item1.GetComponent<tk2dSprite>();
+		var sprite = particle.GetComponent<tk2dSprite>();
 		// The integer overload of Random.Range excludes the maximum, so this picks particle1 to
 		// particle4.
 		sprite.SetSprite("particle" + Random.Range(1, 5));
 		sprite.color = new Color(1f, 1f, 1f, 0.5f);
 		
-		item1.transform.DORotate(new Vector3(0f, 0f, (float)Random.Range(-360, 360)), 1f).SetEase(Ease.OutCubic);
+		particle.transform.DORotate(new Vector3(0f, 0f, (float)Random.Range(-360, 360)), 1f).SetEase(Ease.OutCubic);
 		DOTween.ToAlpha(() => sprite.color, x => sprite.color = x, 0f, 1f)
-			.SetEase(Ease.OutCubic).SetId(item1.GetInstanceID()).OnComplete(() => DisableDragParticle(item1));
+			.SetEase(Ease.OutCubic).SetId(particle.GetInstanceID()).OnComplete(() => DisableDragParticle(particle));
 	}
 	
 	void DisableDragParticle(GameObject obj)
