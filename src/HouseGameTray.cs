@@ -926,15 +926,15 @@ public class HouseGameTray : MonoBehaviour
 		TrayScroller.Value = 0f;
 
 		float xMargin = 0f, xMargin2 = 0f;
-		foreach (var index2 in array)
+		foreach (var data in array)
 		{
 			var item = Instantiate(TrayButtonPrefab) as GameObject;
 			item.name = "TrayButton";
 			item.transform.SetParent(TrayButtonContainer);
 
 			var spriteItem = item.GetComponent<tk2dSprite>();
-			spriteItem.SetSprite(index2.type);
-			if (index2.type.Contains("wp"))
+			spriteItem.SetSprite(data.type);
+			if (data.type.Contains("wp"))
 			{
 				var item2 = Instantiate(TrayButtonPrefab) as GameObject;
 				item2.name = "Color";
@@ -945,7 +945,7 @@ public class HouseGameTray : MonoBehaviour
 				itemSprite.SetSprite("wp-color-" + currentPaint.Split('-')[1]);
 				itemSprite.color = itemSprite.color.SetAlpha(1f);
 			}
-			AddSpecialItem(item, index2.type, false);
+			AddSpecialItem(item, data.type, false);
 
 			// Every tray button is scaled so its sprite is 150 units tall. ScaleGrabDown and
 			// DuplicateItem use the same height so returned items match.
