@@ -936,12 +936,12 @@ public class HouseGameTray : MonoBehaviour
 			spriteItem.SetSprite(data.type);
 			if (data.type.Contains("wp"))
 			{
-				var item2 = Instantiate(TrayButtonPrefab) as GameObject;
-				item2.name = "Color";
-				item2.transform.SetParent(item.transform);
-				item2.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+				var colorObj = Instantiate(TrayButtonPrefab) as GameObject;
+				colorObj.name = "Color";
+				colorObj.transform.SetParent(item.transform);
+				colorObj.transform.localPosition = new Vector3(0f, 0f, 0.1f);
 
-				var itemSprite = item2.GetComponent<tk2dSprite>();
+				var itemSprite = colorObj.GetComponent<tk2dSprite>();
 				itemSprite.SetSprite("wp-color-" + currentPaint.Split('-')[1]);
 				itemSprite.color = itemSprite.color.SetAlpha(1f);
 			}
@@ -1848,12 +1848,12 @@ public class HouseGameTray : MonoBehaviour
 
 		if (requestedItem.Contains("wp"))
 		{
-			GameObject item1 = Instantiate(TrayButtonPrefab) as GameObject;
-			item1.name = "Color";
-			item1.transform.SetParent(holder3.Find("Icon"));
-			item1.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+			GameObject colorObj = Instantiate(TrayButtonPrefab) as GameObject;
+			colorObj.name = "Color";
+			colorObj.transform.SetParent(holder3.Find("Icon"));
+			colorObj.transform.localPosition = new Vector3(0f, 0f, 0.1f);
 			
-			var sprite = item1.GetComponent<tk2dSprite>();
+			var sprite = colorObj.GetComponent<tk2dSprite>();
 			sprite.SetSprite("wp-color-" + currentPaint.Split('-')[1]);
 			sprite.color = sprite.color.SetAlpha(1f);
 		}
