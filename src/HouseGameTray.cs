@@ -1841,10 +1841,10 @@ public class HouseGameTray : MonoBehaviour
 		// The icon is fitted inside a 175 box while keeping its aspect. For a 350 x 175 sprite,
 		// min(0.5, 1) gives 0.5. The x scale carries the bubble's flip so the icon is not
 		// mirrored.
-		var offset1 = (175f / icon.GetBounds().size.x);
-		var offset2 = (175f / icon.GetBounds().size.y);
-		var offset3 = (offset1 < offset2) ? offset1 : offset2;
-		holder3.Find("Icon").localScale = new Vector3(requestBubble.transform.localScale.x * offset3, offset3, 1f);
+		var scaleX = (175f / icon.GetBounds().size.x);
+		var scaleY = (175f / icon.GetBounds().size.y);
+		var iconScale = (scaleX < scaleY) ? scaleX : scaleY;
+		holder3.Find("Icon").localScale = new Vector3(requestBubble.transform.localScale.x * iconScale, iconScale, 1f);
 
 		if (requestedItem.Contains("wp"))
 		{
