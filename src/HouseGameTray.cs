@@ -1473,23 +1473,23 @@ public class HouseGameTray : MonoBehaviour
 		oldBtn.OnDownUIItem += HandlePopupButtonDown;
 		oldBtn.OnReleaseUIItem += HandlePopupButtonUp;
 
-		var item1 = Instantiate(item.gameObject) as GameObject;
-		item1.name = item.name;
-		item1.transform.SetParent(TrayButtonContainer);
+		var newItem = Instantiate(item.gameObject) as GameObject;
+		newItem.name = item.name;
+		newItem.transform.SetParent(TrayButtonContainer);
 		// The copy is made from the item as it is now, which may already be on its slot's layer.
-		item1.SetLayerRecursive(TrayButtonContainer.gameObject.layer);
-		item1.transform.localPosition = slot.localPosition;
-		item1.transform.localScale = Vector3.zero;
-		var item1Sprite = item1.GetComponent<tk2dSprite>();
-		var spriteScale = 150f / item1Sprite.GetBounds().size.y;
-		item1Sprite.scale = Vector3.one * spriteScale;
+		newItem.SetLayerRecursive(TrayButtonContainer.gameObject.layer);
+		newItem.transform.localPosition = slot.localPosition;
+		newItem.transform.localScale = Vector3.zero;
+		var newSprite = newItem.GetComponent<tk2dSprite>();
+		var spriteScale = 150f / newSprite.GetBounds().size.y;
+		newSprite.scale = Vector3.one * spriteScale;
 
-		item1.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutBack);
+		newItem.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutBack);
 		
-		var item1D = item1.GetComponent<tk2dUIItem>();
-		item1D.OnDownUIItem += HandleTrayButtonDown;
-		item1D.OnReleaseUIItem += HandleTrayButtonUp;
-		item1D.ManuallySetParent(TrayScroller.backgroundUIItem);
+		var newBtn = newItem.GetComponent<tk2dUIItem>();
+		newBtn.OnDownUIItem += HandleTrayButtonDown;
+		newBtn.OnReleaseUIItem += HandleTrayButtonUp;
+		newBtn.ManuallySetParent(TrayScroller.backgroundUIItem);
 
 		// The collider is rebuilt after the item has left the tray, so its size is taken again
 		// from the sprite at its new scale. Wall items get a solid collider and the rest a
