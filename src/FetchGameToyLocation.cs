@@ -205,8 +205,8 @@ public class FetchGameToyLocation : MonoBehaviour
                 CuriousSound.instance.PlaySound("hit", CuriousSoundSFX.Fetch);
 
                 // Check if we just had a happy bucket response of the same item
-                bool isCustom = CheckReaction(item);
-                if (isCustom)
+                bool isRepeat = CheckReaction(item);
+                if (isRepeat)
                 {
                     MakerAPI.instance.PlayResponseBucket(MakerResponseBucket.eAnnoyed_medium);
                 }
