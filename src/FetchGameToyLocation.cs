@@ -561,17 +561,17 @@ public class FetchGameToyLocation : MonoBehaviour
         tk2dSprite sprite = reactionObj.GetComponent<tk2dSprite>();
         sprite.SetSprite(thumb);
 
-        float tempTime = Random.Range(2f, 3f);
+        float lifetime = Random.Range(2f, 3f);
 
         // The fade starts a quarter into the lifetime and finishes by halfway, so the sprite is
         // invisible for the rest of the move.
-        DOTween.ToAlpha(() => sprite.color, x => sprite.color = x, 0, tempTime * 0.25f).SetEase(Ease.OutCubic).SetDelay(delay + tempTime * 0.25f); ;
+        DOTween.ToAlpha(() => sprite.color, x => sprite.color = x, 0, lifetime * 0.25f).SetEase(Ease.OutCubic).SetDelay(delay + lifetime * 0.25f); ;
 
-        reactionObj.transform.DOScale(Vector3.one * Random.Range(0.5f, 1.5f), tempTime).SetEase(Ease.OutCubic).SetDelay(delay);
+        reactionObj.transform.DOScale(Vector3.one * Random.Range(0.5f, 1.5f), lifetime).SetEase(Ease.OutCubic).SetDelay(delay);
         // The integer overload is used, so the spin is whole degrees from -360 to 359.
-        reactionObj.transform.DOLocalRotate(new Vector3(0, 0, Random.Range(-360, 360)), tempTime).SetEase(Ease.OutCubic).SetDelay(delay);
+        reactionObj.transform.DOLocalRotate(new Vector3(0, 0, Random.Range(-360, 360)), lifetime).SetEase(Ease.OutCubic).SetDelay(delay);
         // Flies downward within ±90° of straight down, 500 to 1199 units, then destroys itself.
-        reactionObj.transform.DOLocalMove(Quaternion.Euler(0, 0, Random.Range(-90, 90)) * Vector3.down * Random.Range(500, 1200), tempTime).SetEase(Ease.OutCubic).OnComplete(() => { DestroyObject(reactionObj); }).SetDelay(delay);
+        reactionObj.transform.DOLocalMove(Quaternion.Euler(0, 0, Random.Range(-90, 90)) * Vector3.down * Random.Range(500, 1200), lifetime).SetEase(Ease.OutCubic).OnComplete(() => { DestroyObject(reactionObj); }).SetDelay(delay);
     }
 
     void SpawnCrumbs(float delay)
