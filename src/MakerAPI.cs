@@ -736,10 +736,10 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	/// </summary>
 	/// <param name="data">Data.</param>
 	public void ProcessFacePlateRID(byte[] data) {
-		MakerFacePlateRID string0 = (MakerFacePlateRID)data [1];
-		Log (MakerLogLevel.Debug, "ProcessFacePlateRID: <color=orange>" + string0.ToString() + "</color>");
+		MakerFacePlateRID faceplateRID = (MakerFacePlateRID)data [1];
+		Log (MakerLogLevel.Debug, "ProcessFacePlateRID: <color=orange>" + faceplateRID.ToString() + "</color>");
 		if (OnFacePlateRID != null) {
-			OnFacePlateRID (string0);
+			OnFacePlateRID (faceplateRID);
 		}
 	}
 
