@@ -421,7 +421,7 @@ public class MakerToyInput {
 	public void SetAccelerometerReporting(bool shouldReport) {
 		// Command byte 0x14 followed by 1 to start reporting or 0 to stop.
 		byte[] packet = new byte[2];
-		packet[0] = 0x14;
+		packet[0] = (byte)AppToToyOpCodes.EnableAccelerometerReporting;
 		packet[1] = (shouldReport) ? (byte)0x01 : (byte)0x00;
 		api.SendPacketToToy(packet);
 	}

@@ -295,7 +295,7 @@ public class MakerToySlotsManager
   public void ResetAllSlots()
   {
     byte[] requestPacket = new byte[1];
-    requestPacket[0] = 0x82;
+    requestPacket[0] = (byte)AppToToyOpCodes.ResetAllSlots;
     
     api.SendPacketToToy(requestPacket);
   }
@@ -597,7 +597,7 @@ public class MakerToySlotsManager
 
     byte[] requestPacket = new byte[2];
     // Status packet: 1 cancels, 0 reports all blocks acknowledged.
-    requestPacket[0] = 84;
+    requestPacket[0] = (byte)AppToToyOpCodes.FileTransferStatus;
     requestPacket[1] = (byte)statusCode;
     api.SendPacketToToy(requestPacket);
   }
