@@ -11,8 +11,8 @@ using System;
 public class MakerToyPIM
 {
     /// <summary>
-    /// Marks a cell with no response. ClearInteractionResponse writes the literal 255, so the two
-    /// must stay equal. Every template also uses 255 for empty cells.
+    /// Marks a cell with no response; ClearInteractionResponse writes it. Every template also uses
+    /// 255 for empty cells.
     /// </summary>
     public const ushort NULL_RESPONSE = 255;
 
@@ -74,8 +74,8 @@ public class MakerToyPIM
         int commandCount = 5; 
         for (int command = 0; command < commandCount; command++)
         {
-            // This is the same value as NULL_RESPONSE. It resets all 5 command columns of the row.
-            pim[interactionIndex,command] = 255;
+            // This resets all 5 command columns of the row.
+            pim[interactionIndex,command] = NULL_RESPONSE;
         }
     }
 
