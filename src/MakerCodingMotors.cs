@@ -349,18 +349,18 @@ public class MakerCodingMotors
         {
             case MakerMotor.Left:
                 MakerSequenceQueue.debugCommandList.Add(
-                    "((int)MakerMotorCommand.MOTOR_RUN | (int)MakerMotorCommand.MOTOR_M1 | ((int)MakerMotorCommand.MOTOR_PWM_DUTY_MASK & " + (int)power8 + "))");
-                return (ushort)(0x7400 | ((int)511 & (int)power8));
+                    "((int)MakerMotorCommand.MOTOR_RUN | (int)MakerMotorCommand.MOTOR_M1 | ((int)MakerMotorCommand.MOTOR_PWM_DUTY_MASK & " + power8 + "))");
+                return (ushort)(0x7400 | (511 & power8));
             case MakerMotor.Right:
                 MakerSequenceQueue.debugCommandList.Add(
-                    "((int)MakerMotorCommand.MOTOR_RUN | (int)MakerMotorCommand.MOTOR_M2 | ((int)MakerMotorCommand.MOTOR_PWM_DUTY_MASK & " + (int)power8 + "))");
-                return (ushort)(0x7800 | ((int)511 & (int)power8));
+                    "((int)MakerMotorCommand.MOTOR_RUN | (int)MakerMotorCommand.MOTOR_M2 | ((int)MakerMotorCommand.MOTOR_PWM_DUTY_MASK & " + power8 + "))");
+                return (ushort)(0x7800 | (511 & power8));
             // Any motor value other than Left or Right drives both motors.
             case MakerMotor.Both:
             default:
                 MakerSequenceQueue.debugCommandList.Add(
-                    "((int)MakerMotorCommand.MOTOR_RUN | (int)MakerMotorCommand.MOTOR_M1 | (int)MakerMotorCommand.MOTOR_M2 | ((int)MakerMotorCommand.MOTOR_PWM_DUTY_MASK & " + (int)power8 + "))");
-                return (ushort)(0x7c00 | ((int)511 & (int)power8));
+                    "((int)MakerMotorCommand.MOTOR_RUN | (int)MakerMotorCommand.MOTOR_M1 | (int)MakerMotorCommand.MOTOR_M2 | ((int)MakerMotorCommand.MOTOR_PWM_DUTY_MASK & " + power8 + "))");
+                return (ushort)(0x7c00 | (511 & power8));
         }
     }
 
@@ -396,8 +396,8 @@ public class MakerCodingMotors
         {
             seconds = Mathf.Clamp(seconds, 0f, 4f);
             int milliseconds = Mathf.RoundToInt(seconds * 1000f);
-            MakerSequenceQueue.debugCommandList.Add("((int)MakerMotorCommand.MOTOR_DELAY | " + (int)milliseconds);
-            return (ushort)(0x1000 | ((int)milliseconds));
+            MakerSequenceQueue.debugCommandList.Add("((int)MakerMotorCommand.MOTOR_DELAY | " + milliseconds);
+            return (ushort)(0x1000 | milliseconds);
         }
         else
         {
@@ -405,8 +405,8 @@ public class MakerCodingMotors
             // sent as 4.4 s.
             seconds = Mathf.Clamp(seconds, 0f, 400f);
             int tenth_seconds = Mathf.RoundToInt(seconds * 10f);
-            MakerSequenceQueue.debugCommandList.Add("((int)MakerMotorCommand.MOTOR_LONG_DELAY | " + (int)tenth_seconds);
-            return (ushort)(0x2000 | ((int)tenth_seconds));
+            MakerSequenceQueue.debugCommandList.Add("((int)MakerMotorCommand.MOTOR_LONG_DELAY | " + tenth_seconds);
+            return (ushort)(0x2000 | tenth_seconds);
         }
     }
 }
