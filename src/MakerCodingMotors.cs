@@ -41,8 +41,7 @@ public class MakerCodingMotors
     {
         // Rebuilds the keyframes from movement instead of reusing the keyframes property. Each
         // call appends one trace line per command to MakerSequenceQueue.debugCommandList.
-        ushort[] commands = GetCommandsForMovement(movement);
-        return commands;
+        return GetCommandsForMovement(movement);
     }
 
     // Gets blank commands.  Used to signal the end of a command list.
@@ -328,8 +327,7 @@ public class MakerCodingMotors
     public static ushort[] GetCommandsForMovement(MakerCodingMovement movement)
     {
         List<MakerCodingMotorsKeyFrame> keyframes = GetKeyframesForMovement(movement);
-        ushort[] commands = GetCommandsForKeyframes(keyframes);
-        return commands;
+        return GetCommandsForKeyframes(keyframes);
     }
 
     // Create a valid motor command to run the given motor at a specific power level.

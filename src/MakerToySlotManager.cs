@@ -288,8 +288,7 @@ public class MakerToySlotsManager
       default: break;
     }
     // Each default gesture bucket holds exactly one sequence, the matching gesture.
-    ushort[] bucketSeqences =  new ushort[] { (ushort)sequenceSlot };
-    return bucketSeqences;
+    return new ushort[] { (ushort)sequenceSlot };
   }
 
   public void ResetAllSlots()
