@@ -307,8 +307,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 		Log (MakerLogLevel.Debug, "<color=orange>ProcessSecurityChallenge</color>");
 		byte[] nonce = new byte[16];
 		Array.Copy (data, 1, nonce, 0, 16);
-		string s = System.Text.Encoding.ASCII.GetString (nonce);
-		Log (MakerLogLevel.Verbose, "nonce: "+s);
+		Log (MakerLogLevel.Verbose, "nonce: "+System.Text.Encoding.ASCII.GetString (nonce));
 		currentToy.SetNonce (nonce);
 		SecurityChallengeResponse ();
 	}
@@ -799,8 +798,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 					BluetoothToy toy = new BluetoothToy (peripheralID, name);
 					discoveredToys.Add (toy);
 
-					string s = "Discovered Peripheral: "+name+", "+peripheralID;
-					LogEvent (BLEEventType.BH_DiscoveredPeripheral, s, BLELogLevel.Medium);
+					LogEvent (BLEEventType.BH_DiscoveredPeripheral, "Discovered Peripheral: "+name+", "+peripheralID, BLELogLevel.Medium);
 
 					if (OnToyDiscovered != null) {
 						OnToyDiscovered (toy);
@@ -826,8 +824,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void onConnectionEvent(MakerConnectionEvents type, string peripheralID, string name) {
 		Log (MakerLogLevel.Verbose, "onConnectionEvent: " + type);
 
-		string s = "Connection Event: " + type.ToString () + ", " + name + ", " + peripheralID;
-		LogEvent (BLEEventType.BH_ConnectionEvent, s, BLELogLevel.High);
+		LogEvent (BLEEventType.BH_ConnectionEvent, "Connection Event: " + type.ToString () + ", " + name + ", " + peripheralID, BLELogLevel.High);
 
 		switch (type) {
 		case MakerConnectionEvents.Connected:
@@ -845,8 +842,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 			if (characteristic == appToToyCharacteristic) {
 				Log (MakerLogLevel.Warning, "Discovered appToToyCharacteristic");
 
-				string s = "Discovered appToToyCharacteristic";
-				LogEvent (BLEEventType.BH_DiscoveredCharacteristic, s, BLELogLevel.Medium);
+				LogEvent (BLEEventType.BH_DiscoveredCharacteristic, "Discovered appToToyCharacteristic", BLELogLevel.Medium);
 
 				appToToyCharacteristicFound = true;
 				currentServiceID = service;
@@ -855,8 +851,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 			} else if (characteristic == toyToAppCharacteristic) {
 				Log (MakerLogLevel.Warning, "Discovered toyToAppCharacteristic");
 
-				string s = "Discovered toyToAppCharacteristic";
-				LogEvent (BLEEventType.BH_DiscoveredCharacteristic, s, BLELogLevel.Medium);
+				LogEvent (BLEEventType.BH_DiscoveredCharacteristic, "Discovered toyToAppCharacteristic", BLELogLevel.Medium);
 
 				toyToAppCharacteristicFound = true;
 				currentServiceID = service;
@@ -871,8 +866,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 
 			Log (MakerLogLevel.Warning, "enableNotifications SubscribeToCharacteristic");
 
-			string s0 = "Characteristics discovered. Subscribing...";
-			LogEvent (BLEEventType.Generic, s0, BLELogLevel.Medium);
+			LogEvent (BLEEventType.Generic, "Characteristics discovered. Subscribing...", BLELogLevel.Medium);
 
 			bleHandler.SubscribeToCharacteristic (currentToy.id, currentServiceID, toyToAppCharacteristic, onNotifcationStateChange, onCharacteristicData);
 		}
@@ -881,8 +875,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	void onNotifcationStateChange(string peripheralId, string service, string characteristic) {
 		Log (MakerLogLevel.Warning, "onNotifcationStateChange: " + peripheralId + ", " + service + ", " + characteristic);
 
-		string s = "Notification State Change: " + peripheralId + ", " + service + ", " + characteristic;
-		LogEvent (BLEEventType.BH_NotifcationStateChange, s, BLELogLevel.Medium);
+		LogEvent (BLEEventType.BH_NotifcationStateChange, "Notification State Change: " + peripheralId + ", " + service + ", " + characteristic, BLELogLevel.Medium);
 
 		if (characteristic == toyToAppCharacteristic) {
 			connectedWithNotifications = true;
