@@ -149,7 +149,7 @@ public class MakerCodingStep {
 
 		// Copies are consumed by RemoveAt, so the caller's motor keyframes and LED keyframes stay
 		// untouched.
-		List<MakerCodingMotorsKeyFrame> motorsFrames = new List<MakerCodingMotorsKeyFrame>(motorFrames);
+		List<MakerCodingMotorsKeyFrame> localMotorFrames = new List<MakerCodingMotorsKeyFrame>(motorFrames);
 		List<MakerCodingLEDKeyFrame> localLedFrames = new List<MakerCodingLEDKeyFrame>(ledFrames);
 		List<ushort> commands = new List<ushort>();
 
@@ -159,9 +159,9 @@ public class MakerCodingStep {
 		MakerCodingMotorsKeyFrame nextMotorFrame = new MakerCodingMotorsKeyFrame();
 		MakerCodingLEDKeyFrame nextLedFrame = new MakerCodingLEDKeyFrame();
 
-		while (motorsFrames.Count > 0 || localLedFrames.Count > 0) {
-			if (motorsFrames.Count > 0) {
-				nextMotorFrame = motorsFrames[0];
+		while (localMotorFrames.Count > 0 || localLedFrames.Count > 0) {
+			if (localMotorFrames.Count > 0) {
+				nextMotorFrame = localMotorFrames[0];
 			}
 			if (localLedFrames.Count > 0) {
 				nextLedFrame = localLedFrames[0];
@@ -169,7 +169,7 @@ public class MakerCodingStep {
 
 			// Merge by time: on a tie the motor frame goes before the LED frame. The LED branch
 			// only runs when its frame is strictly earlier or the motor list is empty.
-			if (motorsFrames.Count > 0 && ((localLedFrames.Count == 0) || (nextMotorFrame.time <= nextLedFrame.time))) {
+			if (localMotorFrames.Count > 0 && ((localLedFrames.Count == 0) || (nextMotorFrame.time <= nextLedFrame.time))) {
 				// A delay is emitted only for time moving forward. Frames at the same time run
 				// back to back with no delay between them.
 				if (nextMotorFrame.time > lastTime) {
@@ -191,8 +191,8 @@ public class MakerCodingStep {
 				// delay is measured from the previous event. Frames at 0.5 and 1.2 give delays of
 				// 0.5 then 0.7.
 				lastTime = nextMotorFrame.time;
-				motorsFrames.RemoveAt(0);
-			} else if (localLedFrames.Count > 0 && ((motorsFrames.Count == 0) || (nextLedFrame.time <= nextMotorFrame.time))) {
+				localMotorFrames.RemoveAt(0);
+			} else if (localLedFrames.Count > 0 && ((localMotorFrames.Count == 0) || (nextLedFrame.time <= nextMotorFrame.time))) {
 				if (nextLedFrame.time > lastTime) {
 					delta = nextLedFrame.time - lastTime;
 					MakerAPI.instance.Log(MakerLogLevel.Warning, lastTime.ToString("F2") + " - LED Command Delay: " + delta);
