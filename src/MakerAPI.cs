@@ -525,10 +525,10 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	}
 
 	void ProcessToyVolume(byte[] data) {
-		ushort t = data [1];
-		Log(MakerLogLevel.Debug, "ProcessToyVolume: "+t);
+		ushort volume = data [1];
+		Log(MakerLogLevel.Debug, "ProcessToyVolume: "+volume);
 		if (OnToyVolume != null) {
-			OnToyVolume (t);
+			OnToyVolume (volume);
 		}
 	}
 
