@@ -655,8 +655,7 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	}
 
 	public void ProcessPlaylistEnded(byte[] data) {
-		ushort t = BitConverter.ToUInt16 (data, 1);
-		MakerAudioPhrase phrase = (MakerAudioPhrase)t;
+		MakerAudioPhrase phrase = (MakerAudioPhrase)BitConverter.ToUInt16 (data, 1);
 		Log (MakerLogLevel.Debug, "ProcessPlaylistEnded: <color=orange>" + phrase.ToString () + "</color>");
 
 		if (OnPlaylistEnded != null) {
