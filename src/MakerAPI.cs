@@ -607,16 +607,16 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void PlayResponseBucket(MakerResponseBucket responseBucket) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.PlayResponseBucket;
-		byte[] i = BitConverter.GetBytes((ushort)responseBucket);
-		System.Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes((ushort)responseBucket);
+		System.Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
 	public void PlayResponseBucket(MakerCodingBucketSlot bucketSlot) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.PlayResponseBucket;
-		byte[] i = BitConverter.GetBytes((ushort)bucketSlot);
-		System.Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes((ushort)bucketSlot);
+		System.Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
@@ -635,8 +635,8 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void PlayAudioSequence(MakerAudioPhrase audioPhrase) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.PlayAudioSequence;
-		byte[] i = BitConverter.GetBytes((ushort)audioPhrase);
-		Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes((ushort)audioPhrase);
+		Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
@@ -649,8 +649,8 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void PlayAudioSequence(ushort audioPhraseIndex) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.PlayAudioSequence;
-		byte[] i = BitConverter.GetBytes(audioPhraseIndex);
-		Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes(audioPhraseIndex);
+		Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
@@ -670,8 +670,8 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void PlayLCD(MakerLCDSpriteFrames animation) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.PlayLCD;
-		byte[] i = BitConverter.GetBytes((ushort)animation);
-		Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes((ushort)animation);
+		Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
@@ -682,8 +682,8 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void SetDefaultLCD(MakerLCDSpriteFrames animation) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.SetDefaultLCD;
-		byte[] i = BitConverter.GetBytes((ushort)animation);
-		Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes((ushort)animation);
+		Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
@@ -715,8 +715,8 @@ public class MakerAPI : MonoBehaviour, IMakerHandler {
 	public void SetPersonality(MakerPersonality personality) {
 		byte[] command = new byte[3];
 		command[0] = (byte)AppToToyOpCodes.SetPersonality;
-		byte[] i = BitConverter.GetBytes((ushort)personality);
-		Array.Copy (i, 0, command, 1, 2);
+		byte[] bytes = BitConverter.GetBytes((ushort)personality);
+		Array.Copy (bytes, 0, command, 1, 2);
 		SendPacketToToy (command);
 	}
 
