@@ -316,9 +316,9 @@ public class MakerToySlotsManager
     // 64 entries for indexed slot types, 3 for PIM and 1 for APP, matching FT_NUM_*_SLOTS.
     int indexedRangeCount = 64;
     if (returnedSlotType == MakerSlotType.PIM)
-      indexedRangeCount = 3;
+      indexedRangeCount = FT_NUM_PIM_SLOTS;
     if (returnedSlotType == MakerSlotType.APP)
-      indexedRangeCount = 1;
+      indexedRangeCount = FT_NUM_APP_SLOTS;
     
     bool[] resultingSlots = new bool[indexedRangeCount];
     
