@@ -50,7 +50,7 @@ public class MakerCodingMotors
         // Same word as BrakeMotor(MakerMotor.Both), 0x5060. The trace line is added on every call.
         ushort[] commands = new ushort[1];
         MakerSequenceQueue.debugCommandList.Add("((int)MakerMotorCommand.MOTOR_STOP | (int)MakerHighLevelCommand.HL_STOP_M1 | (int)MakerHighLevelCommand.HL_STOP_M2)");
-        commands[0] = 0x5060; //High Level Stop (MHighLevelcommand.HL_STOP_M1 and HL_STOP_M2)
+        commands[0] = (ushort)AppToToyExtendedOpCodes.StopMotors; //High Level Stop (MHighLevelcommand.HL_STOP_M1 and HL_STOP_M2)
         return commands;
     }
 
