@@ -14,7 +14,7 @@ public class MakerAPITestSectionFacePlate : MakerAPITestSection
         
         // The result arrives through this event rather than as a return value. It is unsubscribed
         // on disable.
-        api.OnFacePlateRID += HandleLanguage;
+        api.OnFacePlateRID += HandleFacePlateRID;
     }
     
     protected override void OnDisable()
@@ -23,7 +23,7 @@ public class MakerAPITestSectionFacePlate : MakerAPITestSection
         
         checkButton.onClick.RemoveAllListeners();        
         
-        api.OnFacePlateRID -= HandleLanguage;
+        api.OnFacePlateRID -= HandleFacePlateRID;
     }
     
     private void HandleCheckButton()
@@ -32,7 +32,7 @@ public class MakerAPITestSectionFacePlate : MakerAPITestSection
         api.GetFacePlateRID();
     }
 
-    private void HandleLanguage(MakerFacePlateRID facePlateRID)
+    private void HandleFacePlateRID(MakerFacePlateRID facePlateRID)
     {
         facePlateText.text = facePlateRID.ToString();
     }
