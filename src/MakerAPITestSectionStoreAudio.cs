@@ -66,7 +66,7 @@ public class MakerAPITestSectionStoreAudio : MakerAPITestSection {
 		slotIndex = ushort.Parse(buttonNameParts[0]);
 		if (buttonNameParts[1] == "Play") {
 			// The play id is the slot offset by 959, so slot 0 plays 959.
-			api.PlayAudioSequence((ushort)(959 + slotIndex));
+			api.PlayAudioSequence((ushort)(MakerToySlotsManager.eNUM_A18_DLC_SLOTS_RANGE + slotIndex));
 		}
 		else if (buttonNameParts[1] == "Store") {
 			testAudioIndex = int.Parse(buttonNameParts[2]);

@@ -70,7 +70,7 @@ public class MakerAPITestSectionStoreSequence : MakerAPITestSection {
 		// bucket slot 960.
 		slotIndexBothHLSAndBKT = ushort.Parse(buttonNameParts[0]);
 		if (buttonNameParts[1] == "Play") {
-			api.PlayResponseBucket((MakerCodingBucketSlot)(slotIndexBothHLSAndBKT + 959));
+			api.PlayResponseBucket((MakerCodingBucketSlot)(slotIndexBothHLSAndBKT + MakerToySlotsManager.eNUM_BKT_DLC_SLOTS_RANGE));
 		}
 		else if (buttonNameParts[1] == "Store") {
 			testSequenceIndex = int.Parse(buttonNameParts[2]);
@@ -78,7 +78,7 @@ public class MakerAPITestSectionStoreSequence : MakerAPITestSection {
 			// is not missed.
 			api.slotsManager.OnFileTransferComplete += HandleFileTransferCompleteHLS;
 			MakerCodingSequence sequence = sequences[testSequenceIndex];
-			api.slotsManager.SaveSequenceToToy(sequence, (MakerCodingSequenceSlot)(slotIndexBothHLSAndBKT + 959));
+			api.slotsManager.SaveSequenceToToy(sequence, (MakerCodingSequenceSlot)(slotIndexBothHLSAndBKT + MakerToySlotsManager.eNUM_HLS_DLC_SLOTS_RANGE));
 		}
 	}
 
@@ -93,7 +93,7 @@ public class MakerAPITestSectionStoreSequence : MakerAPITestSection {
 		api.slotsManager.OnFileTransferComplete += HandleFileTransferComplete;
 
 		// save the sequence bucket
-		ushort[] bucket = new ushort[]{(ushort)(slotIndexBothHLSAndBKT + 959)};
+		ushort[] bucket = new ushort[]{(ushort)(slotIndexBothHLSAndBKT + MakerToySlotsManager.eNUM_HLS_DLC_SLOTS_RANGE)};
 		api.slotsManager.SaveBucketToToy(bucket, slotIndexBothHLSAndBKT);
 	}
 
