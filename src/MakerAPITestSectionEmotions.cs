@@ -110,7 +110,7 @@ public class MakerAPITestSectionEmotions : MakerAPITestSection
                 
                 string name = bucketSlot.ToString();
                 
-                Button button = (Button)Instantiate(buttonPrefab, contentHolder);
+                Button button = Instantiate(buttonPrefab, contentHolder);
                 button.transform.localScale = Vector3.one;
                 button.gameObject.name = name;
                 
@@ -140,7 +140,7 @@ public class MakerAPITestSectionEmotions : MakerAPITestSection
                 // Contains is case-sensitive. The Big tab shows only names holding "_big".
                 if (name.Contains(typeFilter))
                 {
-                    Button button = (Button)Instantiate(buttonPrefab, contentHolder);
+                    Button button = Instantiate(buttonPrefab, contentHolder);
                     button.transform.localScale = Vector3.one;
                     button.gameObject.name = name;
                     
