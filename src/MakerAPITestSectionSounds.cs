@@ -67,13 +67,13 @@ public class MakerAPITestSectionSounds : MakerAPITestSection {
 
 		// Maps a tab name to the suffix searched for in phrase names. Any other tab name keeps
 		// "_all".
-		string tabName = "_all";
+		string phraseSuffix = "_all";
 		switch (currentTab.name) {
-		case "General": tabName = "_general"; break;
-		case "Small": tabName = "_Small"; break;
-		case "Medium": tabName = "_Medium"; break;
-		case "Big": tabName = "_Big"; break;
-		case "Robot": tabName = "_Robot"; break;
+		case "General": phraseSuffix = "_general"; break;
+		case "Small": phraseSuffix = "_Small"; break;
+		case "Medium": phraseSuffix = "_Medium"; break;
+		case "Big": phraseSuffix = "_Big"; break;
+		case "Robot": phraseSuffix = "_Robot"; break;
 		}
 
 		int length = System.Enum.GetValues(typeof(MakerAudioPhrase)).Length;
@@ -94,7 +94,7 @@ public class MakerAPITestSectionSounds : MakerAPITestSection {
 
 			// Contains is case-sensitive, so the General tab matches only through the general
 			// flag.
-			if ((tabName == "_general" && general) || buttonName.Contains(tabName)) {
+			if ((phraseSuffix == "_general" && general) || buttonName.Contains(phraseSuffix)) {
 				Button button = Instantiate<Button>(buttonPrefab, contentHolder);
 				button.transform.localScale = Vector3.one;
 				button.name = buttonName;
