@@ -70,9 +70,7 @@ public class MakerAPITestSectionStoreAudio : MakerAPITestSection {
 		}
 		else if (buttonNameParts[1] == "Store") {
 			testAudioIndex = int.Parse(buttonNameParts[2]);
-			TextAsset bktAudioFile = audioFiles[testAudioIndex];
-			byte[] bktAudioFileBytes = bktAudioFile.bytes;
-			api.slotsManager.SaveAudioToToy(bktAudioFileBytes, slotIndex);
+			api.slotsManager.SaveAudioToToy(audioFiles[testAudioIndex].bytes, slotIndex);
 		}
 	}
 
