@@ -86,8 +86,7 @@ public class MakerAPITestSectionAppData : MakerAPITestSection
     
     private void Save()
     {
-        var value = saveInputField.text;
-        api.slotsManager.SaveAppDataToToy(value);
+        api.slotsManager.SaveAppDataToToy(saveInputField.text);
     }
     
     private void Load()
