@@ -28,8 +28,8 @@ public static class CuriousSoundExtensions
         foreach (string clip in valueList)
         {
             // With no slash, LastIndexOf gives -1, so the whole path is compared as the file name.
-            string parent = clip.Substring(clip.LastIndexOf("/")+1);
-            if (parent == value)
+            string fileName = clip.Substring(clip.LastIndexOf("/")+1);
+            if (fileName == value)
             {
                 return true;
             }
