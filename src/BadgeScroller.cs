@@ -206,11 +206,11 @@ public class BadgeScroller : MonoBehaviour {
 		}
 
 		string body = node["body"].Value;
-		string[] s = ToyManager.instance.FindToyName(ToyManager.instance.LoadedToyID, true);
+		string[] toyName = ToyManager.instance.FindToyName(ToyManager.instance.LoadedToyID, true);
 
 		// "/toyname" in the body text is replaced by the first two parts of the loaded toy's name,
 		// joined by a space.
-		body = body.Replace("/toyname", s[0] + " " + s[1]);
+		body = body.Replace("/toyname", toyName[0] + " " + toyName[1]);
 
 		Text title = obj.transform.Find("Over/Middle/Title").GetComponent<Text>();
 		Text text = obj.transform.Find("Over/Text").GetComponent<Text>();
