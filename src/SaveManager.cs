@@ -219,8 +219,8 @@ public class SaveManager
 	{
 		// LoadedSaveID picks the slot folder, so changing it without reloading writes userJSON
 		// into another slot.
-		var data = ToyManager.instance.LoadedSaveID;
-		var directory = Application.persistentDataPath + "/localuser/" + data;
+		var saveID = ToyManager.instance.LoadedSaveID;
+		var directory = Application.persistentDataPath + "/localuser/" + saveID;
 		if (!Directory.Exists (directory)) {
 			Directory.CreateDirectory (directory);
 		}
@@ -234,8 +234,8 @@ public class SaveManager
 
 	public static void SaveUser ()
 	{
-		var data = ToyManager.instance.LoadedSaveID;
-		var directory = Application.persistentDataPath + "/localuser/" + data;
+		var saveID = ToyManager.instance.LoadedSaveID;
+		var directory = Application.persistentDataPath + "/localuser/" + saveID;
 		if (!Directory.Exists (directory)) {
 			Directory.CreateDirectory (directory);
 		}
